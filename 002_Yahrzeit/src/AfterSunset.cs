@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Yahrzeit;
 
 public class AfterSunset {
 	public static void ConvertYahrzeitData(YahrzeitData yahrzeitData, out int hday, out int hmonth, out int hyear) {

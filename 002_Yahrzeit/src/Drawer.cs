@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
+using Yahrzeit;
 
 public class Drawer {
 	System.Globalization.HebrewCalendar hcal;

@@ -326,10 +326,10 @@ public class SunsetSettings
             locationRec.LatitudeMinutes = Convert.ToInt32(lat_min);
             // Any latitude letter other than "N" counts as south, and any longitude letter other
             // than "E" as west.
-            locationRec.LatitudeType = lat_typ == "N" ? LatitudeTypeEnum.N : LatitudeTypeEnum.S;
+            locationRec.LatitudeType = lat_typ == "N" ? LatitudeTypeEnum.North : LatitudeTypeEnum.South;
             locationRec.LongitudeDegrees = Convert.ToInt32(lon_deg);
             locationRec.LongitudeMinutes = Convert.ToInt32(lon_min);
-            locationRec.LongitudeType = lon_typ == "E" ? LongitudeTypeEnum.E : LongitudeTypeEnum.W;
+            locationRec.LongitudeType = lon_typ == "E" ? LongitudeTypeEnum.East : LongitudeTypeEnum.West;
 
             locationRec.TimeZoneHour = Convert.ToInt32(timeZone);
             // Built-in places carry whole-hour zones and no elevation, so both are set to zero.

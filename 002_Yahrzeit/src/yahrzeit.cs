@@ -7,6 +7,7 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using Yahrzeit;
 
 public class yahrzeit
 {
@@ -483,6 +484,7 @@ public class YahrzeitScreen : Control
 
    public void HandleKeyPress(char ch) 
    {
+      HandleDebugKeys(ch);
    }
 
    //////////////////////////////////////////////////////////////////////////
