@@ -24,7 +24,7 @@ public class JewishHolidayNames
 	
 		// Path is the module folder plus "jewishholidays-" and the language suffix; a missing file
 		// throws.
-		StreamReader sr = new StreamReader(Modulpfad.Get() + @"\jewishholidays-"+language, Encoding.UTF8);
+		StreamReader sr = new StreamReader(FullFileName.Get("jewishholidays-"+language), Encoding.UTF8);
 		for (int i=0; i<lineNo; i++)
 			str = sr.ReadLine();
 		

@@ -3,8 +3,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
-using AxWMPLib;
-using WMPLib;
 using System.Collections;
 using System.Collections.Generic;
 

@@ -1,21 +1,6 @@
 using System;
 using System.Globalization;
 
-public enum LatitudeTypeEnum {
-	North,
-	South
-}
-
-public enum LongitudeTypeEnum {
-	East,
-	West
-}
-
-public enum Occurrence {
-	Sunrise,
-	Sunset
-}
-
 public class DaylightSavingsRule {
 	/// <summary>
 	/// Marks a week number meaning the last such weekday of the month.
