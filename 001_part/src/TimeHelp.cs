@@ -181,6 +181,8 @@ public class TimeHelp : Form
 			TimeHelpSettingsDialog dlg = new TimeHelpSettingsDialog(this, dgv, settings);
 			dlg.ShowDialog();
 			dlg.Dispose();
+			// The grid had the focus in the window; the keys come back to the clock.
+			Focus();
 			UpdateScreen();
 		}
 	}
