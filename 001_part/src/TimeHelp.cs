@@ -75,20 +75,21 @@ public class TimeHelp : Form
 		FormBorderStyle = FormBorderStyle.None;
 		Location = new Point(0, 0);
 		Size = Screen.PrimaryScreen.Bounds.Size;
-		BackColor = Color.Black;
+		// Text fields of the layout editor start black.
+		BackColor = Color.White;
 		DoubleBuffered = true;
 		KeyPreview = true;
 
 		labelDate = new Label();
 		labelDate.AutoSize = true;
 		labelDate.Font = new Font("Arial", 48);
-		labelDate.ForeColor = Color.White;
+		labelDate.ForeColor = Color.Black;
 		Controls.Add(labelDate);
 
 		labelClock = new Label();
 		labelClock.AutoSize = true;
 		labelClock.Font = new Font("Arial", 160, FontStyle.Bold);
-		labelClock.ForeColor = Color.White;
+		labelClock.ForeColor = Color.Black;
 		Controls.Add(labelClock);
 
 		dgv = new DataGridView();
