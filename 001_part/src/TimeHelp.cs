@@ -173,7 +173,17 @@ public class TimeHelp : Form
 		{
 			string filename = FullFileName.Get("help.html");
 			if (File.Exists(filename))
-				Process.Start(filename);
+			{
+				// Mono 6.8 finds xdg-open but never runs it, and throws.
+				try
+				{
+					Process.Start(filename);
+				}
+				catch (Exception ex)
+				{
+					MessageBox.Show(filename + ": " + ex.Message, GetString(60), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				}
+			}
 			else
 				MessageBox.Show(filename + " " + GetString(310), GetString(60), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 		}
