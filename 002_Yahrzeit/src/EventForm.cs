@@ -70,11 +70,7 @@ public class EventForm : Form
 		textboxHtmlRelatives = new TextBox();
 		AddRow("HTML file (relatives):", textboxHtmlRelatives, 300, ref y0);
 
-		Label labelText = new Label();
-		labelText.Text = "Text:";
-		labelText.AutoSize = true;
-		labelText.Location = new Point(10, y0);
-		Controls.Add(labelText);
+		AddLabel("Text:", y0);
 		y0 += 20;
 
 		int width = Math.Max(cellSize.Width, 460);
@@ -86,11 +82,7 @@ public class EventForm : Form
 		Controls.Add(yahrzeitTextboxText);
 		y0 += yahrzeitTextboxText.Height + 10;
 
-		Label labelPreview = new Label();
-		labelPreview.Text = "Cell on the board:";
-		labelPreview.AutoSize = true;
-		labelPreview.Location = new Point(10, y0);
-		Controls.Add(labelPreview);
+		AddLabel("Cell on the board:", y0);
 		y0 += 20;
 
 		cellPreview = new Control();
@@ -137,13 +129,18 @@ public class EventForm : Form
 		}
 	}
 
-	private void AddRow(string text, TextBox textbox, int width, ref int y0)
+	private void AddLabel(string text, int y0)
 	{
 		Label label = new Label();
 		label.Text = text;
 		label.AutoSize = true;
-		label.Location = new Point(10, y0 + 3);
+		label.Location = new Point(10, y0);
 		Controls.Add(label);
+	}
+
+	private void AddRow(string text, TextBox textbox, int width, ref int y0)
+	{
+		AddLabel(text, y0 + 3);
 
 		textbox.Location = new Point(160, y0);
 		textbox.Width = width;
