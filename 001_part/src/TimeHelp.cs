@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
@@ -212,11 +213,8 @@ public class TimeHelp : Form
 		DateTime currentTime = DateTime.MinValue;
 		foreach (DataGridViewRow row in dgv.Rows)
 		{
-			DateTime date, time;
-			if (!ParseDate(GetCell(row, COL_DATE), out date) || !ParseTime(GetCell(row, COL_TIME), out time))
-				continue;
-			DateTime rowTime = date + time.TimeOfDay;
-			if (date == now.Date && rowTime <= now && rowTime >= currentTime)
+			DateTime rowTime = GetRowTime(GetCell(row, COL_DATE), GetCell(row, COL_TIME));
+			if (rowTime.Date == now.Date && rowTime <= now && rowTime >= currentTime)
 			{
 				current = row;
 				currentTime = rowTime;
@@ -249,22 +247,20 @@ public class TimeHelp : Form
 				values[i] = GetCell(row, i);
 			rows.Add(values);
 		}
-		// List.Sort is not stable: the old position decides between equal times.
-		List<object[]> old = new List<object[]>(rows);
-		rows.Sort(delegate(object[] a, object[] b) {
-			int c = GetRowTime(a).CompareTo(GetRowTime(b));
-			return c != 0 ? c : old.IndexOf(a).CompareTo(old.IndexOf(b));
-		});
+		// OrderBy is stable: rows of equal times keep their order.
 		dgv.Rows.Clear();
-		foreach (object[] values in rows)
+		foreach (object[] values in rows.OrderBy(v => GetRowTime((string)v[COL_DATE], (string)v[COL_TIME])))
 			dgv.Rows.Add(values);
 		SaveSchedule();
 	}
 
-	private static DateTime GetRowTime(object[] values)
+	/// <summary>
+	/// The date and time of a row; DateTime.MaxValue when either can't be read.
+	/// </summary>
+	private static DateTime GetRowTime(string dateText, string timeText)
 	{
 		DateTime date, time;
-		if (!ParseDate((string)values[COL_DATE], out date) || !ParseTime((string)values[COL_TIME], out time))
+		if (!ParseDate(dateText, out date) || !ParseTime(timeText, out time))
 			return DateTime.MaxValue;
 		return date + time.TimeOfDay;
 	}
