@@ -1164,10 +1164,10 @@ public class Preview : Form
             string pathAndFilename = (string)data["FileName"];
             w = (int)data["Width"];
             h = (int)data["Height"];
+            filename = pathAndFilename;
             if (!headless) {
                 try {
                     imageOriginal = Image.FromFile(pathAndFilename);
-                    filename = pathAndFilename;
                     Image image2 = new Bitmap(w, h);
                     Graphics g = Graphics.FromImage(image2);
                     g.DrawImage(imageOriginal, new Rectangle(0, 0, w, h), new Rectangle(0, 0, imageOriginal.Width, imageOriginal.Height), GraphicsUnit.Pixel);
@@ -1176,9 +1176,6 @@ public class Preview : Form
                 }
                 catch {
                 }
-            }
-            else {
-                filename = pathAndFilename;
             }
         }
 

@@ -152,7 +152,7 @@ public class TimeHelp : Form
 		DataGridViewRow row = GetCurrentRow(MyDateTime.Now);
 		if (row != null)
 		{
-			Preview preview = GetPreviewObject(GetCell(row, COL_ANALOG), GetCell(row, COL_DIGITAL), true, PreviewType.Standard);
+			Preview preview = GetPreviewObject(GetCell(row, COL_ANALOG), GetCell(row, COL_DIGITAL), false, PreviewType.Standard);
 			preview.PaintIt(e.Graphics, new Dictionary<string, string>());
 			preview.DisposeData();
 			preview.Dispose();

@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using Xunit;
 
@@ -81,5 +83,28 @@ public class ScheduleTests : IDisposable
 		Assert.Contains("ObjType=STR:Clock", preview.GetReturnData());
 		Assert.DoesNotContain("CLOCK", preview.GetReturnData());
 		Assert.DoesNotContain("DIGITAL", preview.GetReturnData());
+	}
+
+	[Fact]
+	public void TheClockScreenPaintsTheRowsPicture()
+	{
+		Bitmap red = new Bitmap(4, 4);
+		Graphics.FromImage(red).Clear(Color.Red);
+		red.Save("red.png", ImageFormat.Png);
+		red.Dispose();
+		string image = "X=INT:50&Y=INT:60&FileName=STR:red%002Epng&Width=INT:30&Height=INT:20&ObjType=STR:Image";
+		MyDateTime.Init("13.12.2026,18:30:00");
+		TimeHelp timeHelp = new TimeHelp();
+		timeHelp.AddToDGV("Screen", "13.12.2026", "18:00", "Evening", "", "", "", image, "");
+
+		Bitmap screen = new Bitmap(timeHelp.Width, timeHelp.Height);
+		timeHelp.DrawToBitmap(screen, new Rectangle(0, 0, screen.Width, screen.Height));
+		Assert.Equal(Color.Red.ToArgb(), screen.GetPixel(65, 70).ToArgb());
+
+		// A picture whose file is gone keeps its name, for the "not found" box and the editor.
+		File.Delete("red.png");
+		Preview missing = timeHelp.GetPreviewObject("", image, false, PreviewType.Standard);
+		missing.FetchReturnData();
+		Assert.Contains(image, missing.GetReturnData());
 	}
 }
