@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 using Yahrzeit;
 
@@ -193,10 +194,21 @@ public class EventForm : Form
 		yahrzeitData.gmonth = date.Month;
 		yahrzeitData.gyear = date.Year;
 		yahrzeitData.afterSunset = checkboxAfterSunset.Checked;
-		yahrzeitData.htmlPerson = textboxHtmlPerson.Text;
-		yahrzeitData.htmlRelatives = textboxHtmlRelatives.Text;
+		yahrzeitData.htmlPerson = GetHtmlFileName(textboxHtmlPerson.Text);
+		yahrzeitData.htmlRelatives = GetHtmlFileName(textboxHtmlRelatives.Text);
 
 		DialogResult = DialogResult.OK;
+	}
+
+	/// <summary>
+	/// HTMLViewer needs a full path: a name without a folder is a file beside the program. A full
+	/// path and an empty name stay as they are.
+	/// </summary>
+	private static string GetHtmlFileName(string name)
+	{
+		if (name == "" || Path.IsPathRooted(name))
+			return name;
+		return Path.GetFullPath(FullFileName.Get(name));
 	}
 
 	private void ButtonCancelHandler(object sender, EventArgs e)

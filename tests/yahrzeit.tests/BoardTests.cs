@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Drawing;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -120,5 +121,22 @@ public class BoardTests : IDisposable
 			Console.SetOut(old);
 		}
 		Assert.Contains("2026", console.ToString());
+	}
+
+	[Fact]
+	public void AnHtmlFileTypedWithoutAFolderIsKeptAsAFullPathTheViewerOpens()
+	{
+		Settings settings = new Settings();
+		YahrzeitData typed = Record("Adam", 20, 12, 2020, false);
+		typed.htmlPerson = "";
+		typed.htmlRelatives = "adam-relatives.html";
+		EventForm form = new EventForm(typed, new Size(200, 100), new Drawer(settings), settings, Color.White);
+		// OK, as the button's click calls it: the form is not shown here.
+		typeof(EventForm).GetMethod("ButtonOKHandler", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+
+		YahrzeitData y = form.GetYahrzeitData();
+		Assert.Equal("", y.htmlPerson);
+		Assert.Equal(Path.Combine(folder.Path, "adam-relatives.html"), y.htmlRelatives);
+		new HTMLViewer(y.htmlRelatives).Dispose();
 	}
 }
