@@ -19,8 +19,12 @@ public class AnalogClock
 		// unused.
 		int radius = (x2-x1)/2;
 		
-		g.DrawEllipse(new Pen(color, 5), centerx - radius, centery - radius, 2*radius, 2*radius); // Rand	
-		g.FillEllipse(new SolidBrush(color), centerx - 5, centery - 5, 10, 10); // Mitte
+		// One pen, brush and font serve the whole face and are disposed at the end.
+		Pen pen = new Pen(color, 5);
+		SolidBrush brush = new SolidBrush(color);
+		Font font = new Font("Arial", fontSize);
+		g.DrawEllipse(pen, centerx - radius, centery - radius, 2*radius, 2*radius); // Rand	
+		g.FillEllipse(brush, centerx - 5, centery - 5, 10, 10); // Mitte
 		
 		// Tick ring sits inside the rim by 20/prop pixels; prop must not be zero.
 		int radiusXminuter = Convert.ToInt32(radius-(20/prop));
@@ -37,7 +41,7 @@ public class AnalogClock
 			// Every fifth step gets a heavy tick and a numeral, the rest a 5 px dot.
 			if (i % 5 == 0 || i==0)
 			{							
-				g.DrawLine(new Pen(color, 5), startx, starty, stopx, stopy);
+				g.DrawLine(pen, startx, starty, stopx, stopy);
 
 				// Distance from tick start to end plus 20 px sets how far inward the numeral goes.
 				int hypoteneuse = (int)Math.Sqrt(Math.Pow(startx-stopx,2) + Math.Pow(starty-stopy,2))+20;
@@ -48,12 +52,12 @@ public class AnalogClock
 				// step 30 gets the extra 4 px.
 				if (i/5==0 || i/5==6) startx += 4;
 				// The top numeral prints as 12 because i/5 is 12 at i=60.
-				g.DrawString( Convert.ToString(i/5), new Font("Arial", fontSize), new SolidBrush(color), startx, starty );
+				g.DrawString( Convert.ToString(i/5), font, brush, startx, starty );
 
 			}
 			else
 			{
-				g.FillEllipse(new SolidBrush(color), startx, starty, 5, 5);
+				g.FillEllipse(brush, startx, starty, 5, 5);
 			}
 
 		}
@@ -73,9 +77,13 @@ public class AnalogClock
 		int radiusX = Convert.ToInt32(Math.Sin(radMinute)*radiusXminuter);
 		int radiusY = Convert.ToInt32(Math.Cos(radMinute)*radiusXminuter);
 
-		g.DrawLine(new Pen(color, 5), centerx, centery, centerx+radiusX, centery-radiusY);
+		g.DrawLine(pen, centerx, centery, centerx+radiusX, centery-radiusY);
 		// Hour hand is half the tick-ring radius and drawn thicker than the minute hand.
-		g.DrawLine(new Pen(color, 10), centerx, centery, startx2, starty2);
+		pen.Width = 10;
+		g.DrawLine(pen, centerx, centery, startx2, starty2);
+		pen.Dispose();
+		brush.Dispose();
+		font.Dispose();
 
 	}
 	

@@ -21,53 +21,63 @@ public class JewishCustomLocations
 	{
 		locList = new ArrayList();
 
-		// If the file is absent or a line fails to parse, loading stops there and the locations
-		// read before it are kept.
+		// If the file is absent, the list stays empty. A line that fails to parse is skipped, so
+		// the locations after it are kept, and the next Write drops only that line.
+		StreamReader file = null;
 		try
 		{
 			// Each line holds ten '^'-separated fields in this order: name, latitude degrees,
 			// latitude minutes, N/S, longitude degrees, longitude minutes, E/W, time zone hours,
 			// time zone minutes, elevation. This order must match the one Write uses.
-			StreamReader file = new StreamReader(FullFileName.Get("jewishshabbattimes-customlocations"), Encoding.UTF8);
+			file = new StreamReader(FullFileName.Get("jewishshabbattimes-customlocations"), Encoding.UTF8);
 
 			string strText = null;
 
 			while ((strText = file.ReadLine()) != null)
 			{
-				string[] arrTokens = strText.Split('^');
-				string name = arrTokens[0];
-				string latitudeDegrees = arrTokens[1];
-				string latitudeMinutes = arrTokens[2];
-				string latitudeType = arrTokens[3];
-				string longitudeDegrees = arrTokens[4];
-				string longitudeMinutes = arrTokens[5];
-				string longitudeType = arrTokens[6];
-				string timeZoneHour = arrTokens[7];
-				string timeZoneMin = arrTokens[8];
-				string elevation = arrTokens[9];
+				try
+				{
+					string[] arrTokens = strText.Split('^');
+					string name = arrTokens[0];
+					string latitudeDegrees = arrTokens[1];
+					string latitudeMinutes = arrTokens[2];
+					string latitudeType = arrTokens[3];
+					string longitudeDegrees = arrTokens[4];
+					string longitudeMinutes = arrTokens[5];
+					string longitudeType = arrTokens[6];
+					string timeZoneHour = arrTokens[7];
+					string timeZoneMin = arrTokens[8];
+					string elevation = arrTokens[9];
 
-				Location loc = new Location();
+					Location loc = new Location();
 
-				loc.Name = name;
-				loc.LatitudeDegrees = Convert.ToInt32(latitudeDegrees);
-				loc.LatitudeMinutes = Convert.ToInt32(latitudeMinutes);
-				// Any value other than "N" is read as South. Likewise any value other than "E"
-				// below is read as West.
-				loc.LatitudeType = (latitudeType == "N") ? LatitudeTypeEnum.North : LatitudeTypeEnum.South;
-				loc.LongitudeDegrees = Convert.ToInt32(longitudeDegrees);
-				loc.LongitudeMinutes = Convert.ToInt32(longitudeMinutes);
-				loc.LongitudeType = (longitudeType == "E") ? LongitudeTypeEnum.East : LongitudeTypeEnum.West;
-				loc.TimeZoneHour = Convert.ToInt32(timeZoneHour);
-				loc.TimeZoneMin = Convert.ToInt32(timeZoneMin);
-				loc.Elevation = Convert.ToInt32(elevation);
+					loc.Name = name;
+					loc.LatitudeDegrees = Convert.ToInt32(latitudeDegrees);
+					loc.LatitudeMinutes = Convert.ToInt32(latitudeMinutes);
+					// Any value other than "N" is read as South. Likewise any value other than "E"
+					// below is read as West.
+					loc.LatitudeType = (latitudeType == "N") ? LatitudeTypeEnum.North : LatitudeTypeEnum.South;
+					loc.LongitudeDegrees = Convert.ToInt32(longitudeDegrees);
+					loc.LongitudeMinutes = Convert.ToInt32(longitudeMinutes);
+					loc.LongitudeType = (longitudeType == "E") ? LongitudeTypeEnum.East : LongitudeTypeEnum.West;
+					loc.TimeZoneHour = Convert.ToInt32(timeZoneHour);
+					loc.TimeZoneMin = Convert.ToInt32(timeZoneMin);
+					loc.Elevation = Convert.ToInt32(elevation);
 
-				locList.Add(loc);
+					locList.Add(loc);
+				}
+				catch
+				{
+				}
 			}
-
-			file.Close();
 		}
 		catch
 		{
+		}
+		finally
+		{
+			if (file != null)
+				file.Close();
 		}
 	}
 

@@ -125,8 +125,8 @@ public class JewishHolidayGenerator {
 					preview.ReplaceTextFieldByTypeAndNo("roshhodesh", 1);
 				}
 
-				// The else belongs only to the RoshHodesh2 test, so the roshhodesh field is
-				// cleared even after variant 0 or 1 filled it.
+				// The else belongs only to the RoshHodesh2 test, but a field that variant 0 or 1
+				// filled has lost its roshhodesh type, so only an unfilled field is cleared.
 				if (bAddRoshHodesh2) {
 					preview.ReplaceTextFieldByTypeAndNo("roshhodesh", 2);
 				}

@@ -18,11 +18,12 @@ public class JewishShabbatTimesCustomTimes
 		ArrayList list = new ArrayList();
 
 		// On a missing file or a bad line, the entries read before it are returned.
+		StreamReader file = null;
 		try
 		{
 			// Each line has the form name;dd.mm.yyyy;HH:mm;HH:mm, with candle lighting before
 			// Havdalah. This must match the format Store writes.
-			StreamReader file = new StreamReader(FullFileName.Get("jewishshabbattimes-customtimes"), Encoding.UTF8);
+			file = new StreamReader(FullFileName.Get("jewishshabbattimes-customtimes"), Encoding.UTF8);
 			string strText;
 
 			while ((strText = file.ReadLine()) != null)
@@ -54,11 +55,14 @@ public class JewishShabbatTimesCustomTimes
 
 				list.Add(time);
 			}
-
-			file.Close();
 		}
 		catch
 		{
+		}
+		finally
+		{
+			if (file != null)
+				file.Close();
 		}
 
 		return list;
@@ -227,7 +231,8 @@ public class JewishShabbatTimesCustomTimes
 			buffer.Append(", Havdalah=" + String.Format("{0:HH:mm}", new DateTime(2000, 1, 1, havdalahHour, havdalahMin, 0)));
 			buffer.Append(", CustomTime=" + isCustomTime);
 
-			if (isCustomTime)
+			// Entries read by Load have no computed times, and their old fields are -1.
+			if (isCustomTime && oldCandleLightingHour != -1)
 			{
 				buffer.Append(", OldCandleLighting=" + String.Format("{0:HH:mm}", new DateTime(2000, 1, 1, oldCandleLightingHour, oldCandleLightingMin, 0)));
 				buffer.Append(", OldHavdalah=" + String.Format("{0:HH:mm}", new DateTime(2000, 1, 1, oldHavdalahHour, oldHavdalahMin, 0)));

@@ -58,6 +58,20 @@ public class Preview : Form
             UpdateLabelInObjects(labelDate, "DATE");
             if (labelClock.Text != "")
                 UpdateLabelInObjects(labelClock, "CLOCK");
+            else {
+                // A clock label stored while a digital clock showed gives way to an analog clock
+                // at its standard place.
+                foreach (ObjectPreview obj in objects) {
+                    if (obj is LabelPreview && ((LabelPreview)obj).GetID() == "CLOCK") {
+                        Graphics g = timeHelp.CreateGraphics();
+                        int x, y, width, height;
+                        AnalogClock.GetStandardValues(g, labelDate, timeHelp.ClientSize, prop, out x, out y, out width, out height);
+                        g.Dispose();
+                        objects[objects.IndexOf(obj)] = new ClockPreview(timeHelp, x, y, width, height);
+                        break;
+                    }
+                }
+            }
         }
 
         // Prop, color and font size of a clock are never stored, so every clock gets them here,
@@ -119,7 +133,8 @@ public class Preview : Form
             g.DrawImage(backgroundImage, new System.Drawing.RectangleF(0, 0, backgroundImage.Width, backgroundImage.Height), new System.Drawing.RectangleF(0, 0, backgroundImage.Width, backgroundImage.Height), GraphicsUnit.Pixel);
         }
         else if (backgroundColor != Color.Transparent) {
-            g.FillRectangle(new SolidBrush(backgroundColor), 0, 0, Width, Height);
+            using (SolidBrush brush = new SolidBrush(backgroundColor))
+                g.FillRectangle(brush, 0, 0, Width, Height);
         }
 
         // Images and clocks are painted before the large centred caption, and labels and text
@@ -139,7 +154,9 @@ public class Preview : Form
         string s = timeHelp.GetString(70);
         int x = ClientSize.Width / 2 - (int)g.MeasureString(s, font).Width / 2;
         int y = ClientSize.Height / 2 - (int)g.MeasureString(s, font).Height / 2;
-        g.DrawString(s, font, new SolidBrush(Color.FromArgb(192, 192, 192)), new PointF(x, y));
+        using (SolidBrush brush = new SolidBrush(Color.FromArgb(192, 192, 192)))
+            g.DrawString(s, font, brush, new PointF(x, y));
+        font.Dispose();
 
         foreach (object o in objects) {
             obj = (ObjectPreview)o;
@@ -156,10 +173,12 @@ public class Preview : Form
     private enum ResizableType { None, Normal, Quadratic };
 
     /// <summary>
-    /// xNewPos == -1 means no object is being dragged. xClicked == -1 means no rubber band is
-    /// active, and xClicked2 == -1 means no rubber-band frame is on screen yet.
+    /// xNewPos == NO_DRAG means no object is being dragged; an object may be dragged to any
+    /// position, -1 too. xClicked == -1 means no rubber band is active, and xClicked2 == -1 means
+    /// no rubber-band frame is on screen yet.
     /// </summary>
-    private int xNewPos = -1;
+    private const int NO_DRAG = int.MinValue;
+    private int xNewPos = NO_DRAG;
     private ObjectPreview selectedObject = null;
     private ObjectPreview oldSelectedObject = null;
     private int dragBaseX;
@@ -237,7 +256,7 @@ public class Preview : Form
     {
         base.OnMouseMove(e);
 
-        if (xNewPos != -1) {
+        if (xNewPos != NO_DRAG) {
             xNewPos = e.X - dragBaseX;
             yNewPos = e.Y - dragBaseY;
             selectedObject.SetPosition(xNewPos, yNewPos);
@@ -335,7 +354,7 @@ public class Preview : Form
             if (selectedObject.Edit())
                 Refresh();
         }
-        xNewPos = -1;
+        xNewPos = NO_DRAG;
         xClicked = -1;
     }
 
@@ -343,11 +362,11 @@ public class Preview : Form
     {
         base.OnMouseUp(e);
 
-        if (xNewPos != -1) {
+        if (xNewPos != NO_DRAG) {
             xNewPos = e.X - dragBaseX;
             yNewPos = e.Y - dragBaseY;
             selectedObject.SetPosition(xNewPos, yNewPos);
-            xNewPos = -1;
+            xNewPos = NO_DRAG;
         }
         else if (xClicked != -1) {
             Graphics g = this.CreateGraphics();
@@ -368,7 +387,7 @@ public class Preview : Form
 
             if (loadNewImage) {
                 OpenFileDialog dlg = new OpenFileDialog();
-                dlg.Filter = "All image files (*.jpg;*.png;*.bmp;*.tif;*.tiff)|*.jpg;*.png;*.bmp|jpg files (*.jpg)|*.jpg|png files (*.png)|*.png|bmp files (*.bmp)|*.bmp|tiff files (*.tif;*.tiff)|*.tif;*.tiff|All files (*.*)|*.*";
+                dlg.Filter = "All image files (*.jpg;*.png;*.bmp;*.tif;*.tiff)|*.jpg;*.png;*.bmp;*.tif;*.tiff|jpg files (*.jpg)|*.jpg|png files (*.png)|*.png|bmp files (*.bmp)|*.bmp|tiff files (*.tif;*.tiff)|*.tif;*.tiff|All files (*.*)|*.*";
                 if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
                     try {
                         // The rubber band gives the image rectangle. Dragging up or left gives
@@ -415,6 +434,7 @@ public class Preview : Form
             if (selectedObject != null) {
                 if (!selectedObject.IsFixed()) {
                     objects.Remove(selectedObject);
+                    selectedObject.Dispose();
                     Refresh();
                 }
             }
@@ -874,7 +894,7 @@ public class Preview : Form
             int height = GetHeight(g);
             // Draws rings at 2 to 7 px, a solid band just outside the object.
             for (int i = BORDER_MIN; i < BORDER_MAX; i++)
-                g.DrawRectangle(new Pen(Color.Black), x - i, y - i, width + 2 * i, height + 2 * i);
+                g.DrawRectangle(Pens.Black, x - i, y - i, width + 2 * i, height + 2 * i);
         }
 
         public virtual ResizableType GetResizableType()
@@ -955,7 +975,8 @@ public class Preview : Form
 
         public override void Paint(Graphics g, Dictionary<string, string> parameters, bool preview)
         {
-            g.DrawString(Text, Font, new SolidBrush(ForeColor), new Point(x, y));          
+            using (SolidBrush brush = new SolidBrush(ForeColor))
+                g.DrawString(Text, Font, brush, new Point(x, y));
         }
 
         public override int GetWidth(Graphics g)
@@ -1056,6 +1077,9 @@ public class Preview : Form
             if (image != null) {
                 image.Dispose();
             }
+            if (imageOriginal != null) {
+                imageOriginal.Dispose();
+            }
         }
 
         public override ResizableType GetResizableType()
@@ -1084,6 +1108,13 @@ public class Preview : Form
                 y = y2;
                 h = y1 - y2;
             }
+            // A placeholder with no loaded file, or an edge dragged onto the opposite one, keeps
+            // no scaled copy.
+            if (image != null)
+                image.Dispose();
+            image = null;
+            if (imageOriginal == null || w == 0 || h == 0)
+                return;
             image = new Bitmap(w, h);
             Graphics g = Graphics.FromImage(image);
             g.DrawImage(imageOriginal, new Rectangle(0, 0, w, h), new Rectangle(0, 0, imageOriginal.Width, imageOriginal.Height), GraphicsUnit.Pixel);
@@ -1106,7 +1137,8 @@ public class Preview : Form
                     s = filename + " not found";
                 else
                     s = "No filename given";
-                g.DrawString(s, new Font("Arial", 12), Brushes.Red, new RectangleF(x, y, w, h));
+                using (Font font = new Font("Arial", 12))
+                    g.DrawString(s, font, Brushes.Red, new RectangleF(x, y, w, h));
             }
         }
 
@@ -1123,17 +1155,22 @@ public class Preview : Form
         public override bool Edit()
         {
             OpenFileDialog dlg = new OpenFileDialog();
-            dlg.Filter = "All image files (*.jpg;*.png;*.bmp;*.tif;*.tiff)|*.jpg;*.png;*.bmp|jpg files (*.jpg)|*.jpg|png files (*.png)|*.png|bmp files (*.bmp)|*.bmp|tiff files (*.tif;*.tiff)|*.tif;*.tiff|All files (*.*)|*.*";
+            dlg.Filter = "All image files (*.jpg;*.png;*.bmp;*.tif;*.tiff)|*.jpg;*.png;*.bmp;*.tif;*.tiff|jpg files (*.jpg)|*.jpg|png files (*.png)|*.png|bmp files (*.bmp)|*.bmp|tiff files (*.tif;*.tiff)|*.tif;*.tiff|All files (*.*)|*.*";
             if (dlg.ShowDialog() == DialogResult.OK) {
                 try {
                     // The new file is scaled to the current size, so replacing the image keeps its
                     // rectangle.
-                    imageOriginal = Image.FromFile(dlg.FileName);
+                    Image imageLoaded = Image.FromFile(dlg.FileName);
+                    if (imageOriginal != null)
+                        imageOriginal.Dispose();
+                    imageOriginal = imageLoaded;
                     filename = dlg.FileName;
                     Image image2 = new Bitmap(w, h);
                     Graphics g = Graphics.FromImage(image2);
                     g.DrawImage(imageOriginal, new Rectangle(0, 0, w, h), new Rectangle(0, 0, imageOriginal.Width, imageOriginal.Height), GraphicsUnit.Pixel);
                     g.Dispose();
+                    if (image != null)
+                        image.Dispose();
                     image = image2;
                     return true;
                 }
@@ -1253,11 +1290,13 @@ public class Preview : Form
             // An empty candle-lighting or havdalah field shows its sample text, so it stays
             // visible and can be clicked.
             if (type == "candlelighting" && text == "") {
-                g.DrawString(GetPlaceholderCandleLighting(), font, new SolidBrush(color), new Point(x, y));
+                using (SolidBrush brush = new SolidBrush(color))
+                    g.DrawString(GetPlaceholderCandleLighting(), font, brush, new Point(x, y));
                 return;
             }
             else if (type == "havdalah" && text == "") {
-                g.DrawString(GetPlaceholderHavdalah(), font, new SolidBrush(color), new Point(x, y));
+                using (SolidBrush brush = new SolidBrush(color))
+                    g.DrawString(GetPlaceholderHavdalah(), font, brush, new Point(x, y));
                 return;
             }
             else if (text.Contains("|")) {
@@ -1275,13 +1314,15 @@ public class Preview : Form
                     }
                     if (s[i] != "") {
                         int width = (int)g.MeasureString(s[i], font).Width;
-                        g.DrawString(s[i], font, new SolidBrush(color), new Point(xTemp, y));
+                        using (SolidBrush brush = new SolidBrush(color))
+                            g.DrawString(s[i], font, brush, new Point(xTemp, y));
                         xTemp += width;
                     }
                 }
             }
             else {
-                g.DrawString(text, font, new SolidBrush(color), new Point(x, y));
+                using (SolidBrush brush = new SolidBrush(color))
+                    g.DrawString(text, font, brush, new Point(x, y));
             }
         }
 

@@ -15,6 +15,7 @@ public class ColorControl : Control {
 	}
 	protected override void OnPaint(PaintEventArgs e) {
 		base.OnPaint(e);
-		e.Graphics.FillRectangle(new SolidBrush(color), new Rectangle(0, 0, Width, Height));
+		using (SolidBrush brush = new SolidBrush(color))
+			e.Graphics.FillRectangle(brush, new Rectangle(0, 0, Width, Height));
 	}
 }

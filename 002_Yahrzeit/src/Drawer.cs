@@ -30,6 +30,7 @@ public class Drawer {
 
 		Pen p = new Pen(settings.GetBoxBorderColor(), 1.0f);
 		g.DrawRectangle(p, left, top, right - left, bottom - top);
+		p.Dispose();
 		return new Rectangle(left, top, right - left, bottom - top);
 	}
 
@@ -53,6 +54,7 @@ public class Drawer {
 		Graphics gp = Graphics.FromImage(imageBmp);
 		gp.DrawImage(im, 0, 0);
 		gp.Dispose();
+		im.Dispose();
 		// The candle fills the box height less 20 pixels and keeps its aspect ratio: a 100-pixel
 		// box and a 40x160 image give 80 high, zoom 0.5, 20 wide.
 		int candleOuterHeight = rect.Height - 20;
@@ -62,6 +64,7 @@ public class Drawer {
 		int left = rect.X + rect.Width - candleWidth;
 		int yOffset = rect.Y + rect.Height - candleOuterHeight;
 		g.DrawImage(imageBmp, left, yOffset, candleWidth, candleOuterHeight);
+		imageBmp.Dispose();
 
 		return candleWidth;
 	}

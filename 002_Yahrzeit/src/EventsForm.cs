@@ -200,7 +200,7 @@ public class EventsForm : Form
 			if (columnNo == 0)
 				textSize = TextRenderer.MeasureText(lvi.Text, listview.Font).Width; 
 			else
-				textSize = TextRenderer.MeasureText(lvi.SubItems[columnNo-1].Text, listview.Font).Width; 
+				textSize = TextRenderer.MeasureText(lvi.SubItems[columnNo].Text, listview.Font).Width; 
 
 			if (textSize > columnSize) columnSize = textSize;
 		}
@@ -548,10 +548,14 @@ public class EventsForm : Form
 
 		// Measuring with a width limit of x3 - x2 wraps the note text, so the height covers every
 		// wrapped line.
-		SizeF  labelFontNoteSize = labelFontNote.CreateGraphics()
+		Graphics gFontNote = labelFontNote.CreateGraphics();
+		StringFormat sfFontNote = new StringFormat(0);
+		SizeF  labelFontNoteSize = gFontNote
 							 .MeasureString(labelFontNote.Text, labelFontNote.Font,
 										    x3 - x2, 
-											new StringFormat(0));
+											sfFontNote);
+		gFontNote.Dispose();
+		sfFontNote.Dispose();
 		int h4 = (int)(labelFontNoteSize.Height);
 		labelFontNote.Location = new Point(x2, y2 + (y3 - y2)/2 - h4/2);
 		labelFontNote.Size = new Size(x3 - x2, h4);

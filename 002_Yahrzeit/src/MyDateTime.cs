@@ -72,7 +72,14 @@ public class MyDateTime {
 		int hour = Convert.ToInt32(dateTimeStr.Substring(11, 2));
 		int minute = Convert.ToInt32(dateTimeStr.Substring(14, 2));
 		int second = Convert.ToInt32(dateTimeStr.Substring(17, 2));
-		customDateTime = new DateTime(year, month, day, hour, minute, second);
+		// Digits that match the pattern but name no real date, such as 31.02, are refused like a
+		// mismatch.
+		try {
+			customDateTime = new DateTime(year, month, day, hour, minute, second);
+		}
+		catch (ArgumentOutOfRangeException) {
+			return false;
+		}
 		customDateTimeSet = true;
 		// The difference is taken against the real clock at this call, so Now reads the chosen
 		// moment right after Init.
@@ -91,15 +98,15 @@ public class MyDateTime {
 	}
 
 	public static bool Dialog() {
-		MyDateTimeDialog dlg = new MyDateTimeDialog();
-		if (dlg.ShowDialog() == DialogResult.OK) {
-			string dateTimeStr = dlg.GetText();
-			// Init's result is not checked here, since OK is only set after the text passes the
-			// same pattern.
-			Init(dateTimeStr);
-			return true;
+		using (MyDateTimeDialog dlg = new MyDateTimeDialog()) {
+			if (dlg.ShowDialog() == DialogResult.OK) {
+				string dateTimeStr = dlg.GetText();
+				// OK is only set after the text passes the same pattern, but Init still refuses a
+				// date that does not exist, and then the clock stays as it was.
+				return Init(dateTimeStr);
+			}
+			else
+				return false;
 		}
-		else
-			return false;
 	}
 }

@@ -94,6 +94,7 @@ public class RtfNativeUtils {
 	// released.
 	SendMessage(rtb.Handle, EM_FORMATRANGE, 0, IntPtr.Zero);
 	g.ReleaseHdc(hdcRtb);
+	rtb.Dispose();
 
 	int retvalue = TWIPSToPixel(g, height);
 	if (res > 0) {
@@ -156,6 +157,7 @@ public class RtfNativeUtils {
 	gRtb.ReleaseHdc(hdcBmp);
 	g.ReleaseHdc(hdceram);
 	gRtb.Dispose();
+	rtb.Dispose();
 
 	g.DrawImage(bitmap, rect.Left, rect.Top);
 	bitmap.Dispose();

@@ -13,54 +13,65 @@ public class SunsetCustomLocations
 	{
 		// we create the locations lists from settings
 		locList=new ArrayList();
-		// Any failure (missing file, short line, non-numeric field) ends loading silently, keeping
-		// the locations read before the bad line and dropping the rest.
+		// A missing file leaves the list empty. A line that fails to parse (short line, non-numeric
+		// field) is skipped, so the locations after it are kept, and the next Write drops only it.
+		StreamReader sr=null;
 		try
 		{
-			StreamReader sr=new StreamReader(FullFileName.Get("sunsettimes-customlocations"),Encoding.UTF8);
+			sr=new StreamReader(FullFileName.Get("sunsettimes-customlocations"),Encoding.UTF8);
 			string line;
 			while ((line=sr.ReadLine())!=null)
 			{
-				string s=line;
-				// Fields are separated by '^' in a fixed order of ten, matching Write; a name
-				// containing '^' would shift every later field on reload.
-				string[] values=s.Split('^');
-				string name=values[0];
-				string latdeg=values[1];
-				string latmin=values[2];
-				string lattype=values[3];
-				string londeg=values[4];
-				string lonmin=values[5];
-				string lontype=values[6];
-				string tzhour=values[7];
-				string tzmin=values[8];
-				string elevation=values[9];
+				try
+				{
+					string s=line;
+					// Fields are separated by '^' in a fixed order of ten, matching Write; a name
+					// containing '^' would shift every later field on reload.
+					string[] values=s.Split('^');
+					string name=values[0];
+					string latdeg=values[1];
+					string latmin=values[2];
+					string lattype=values[3];
+					string londeg=values[4];
+					string lonmin=values[5];
+					string lontype=values[6];
+					string tzhour=values[7];
+					string tzmin=values[8];
+					string elevation=values[9];
 
-				Location loc=new Location();
-				loc.Name=name;
-				loc.LatitudeDegrees=Convert.ToInt32(latdeg);
-				loc.LatitudeMinutes=Convert.ToInt32(latmin);
-				// Anything other than "N" reads as South, and anything other than "E" reads as
-				// West.
-				if (lattype=="N")
-					loc.LatitudeType=LatitudeTypeEnum.North;
-				else
-					loc.LatitudeType=LatitudeTypeEnum.South;
-				loc.LongitudeDegrees=Convert.ToInt32(londeg);
-				loc.LongitudeMinutes=Convert.ToInt32(lonmin);
-				if (lontype=="E")
-					loc.LongitudeType=LongitudeTypeEnum.East;
-				else
-					loc.LongitudeType=LongitudeTypeEnum.West;
-				loc.TimeZoneHour=Convert.ToInt32(tzhour);
-				loc.TimeZoneMin=Convert.ToInt32(tzmin);
-				loc.Elevation=Convert.ToInt32(elevation);
-				locList.Add(loc);
+					Location loc=new Location();
+					loc.Name=name;
+					loc.LatitudeDegrees=Convert.ToInt32(latdeg);
+					loc.LatitudeMinutes=Convert.ToInt32(latmin);
+					// Anything other than "N" reads as South, and anything other than "E" reads as
+					// West.
+					if (lattype=="N")
+						loc.LatitudeType=LatitudeTypeEnum.North;
+					else
+						loc.LatitudeType=LatitudeTypeEnum.South;
+					loc.LongitudeDegrees=Convert.ToInt32(londeg);
+					loc.LongitudeMinutes=Convert.ToInt32(lonmin);
+					if (lontype=="E")
+						loc.LongitudeType=LongitudeTypeEnum.East;
+					else
+						loc.LongitudeType=LongitudeTypeEnum.West;
+					loc.TimeZoneHour=Convert.ToInt32(tzhour);
+					loc.TimeZoneMin=Convert.ToInt32(tzmin);
+					loc.Elevation=Convert.ToInt32(elevation);
+					locList.Add(loc);
+				}
+				catch
+				{
+				}
 			}
-			sr.Close();
 		}
 		catch
 		{
+		}
+		finally
+		{
+			if (sr!=null)
+				sr.Close();
 		}
 	}
 

@@ -204,8 +204,9 @@ public class YahrzeitTextBox : Control {
 		return;
 
 	toolstripFontName.Text = font.Name;
-	// Truncates fractional sizes, so 10.5 pt shows as "10".
-	toolstripFontSize.Text = Convert.ToString((int) font.SizeInPoints);
+	// Fractional sizes show as they are, so 10.5 pt shows as "10.5" and the size handler leaves
+	// the text at its size.
+	toolstripFontSize.Text = Convert.ToString(font.SizeInPoints);
 
 	// Checked is written only when it differs, to avoid extra repaints while the selection moves.
 	bool a = toolstripButtonBold.Checked;
@@ -261,8 +262,8 @@ public class YahrzeitTextBox : Control {
    }
 
    /// <summary>
-   /// Any non-numeric text, or a null SelectionFont over a mixed selection, throws; the empty catch
-   /// ignores it and leaves the font as it was.
+   /// Any text that is no whole number, or a null SelectionFont over a mixed selection, throws; the
+   /// empty catch ignores it and leaves the font as it was.
    /// </summary>
    private void FontSizeHandler(object sender, EventArgs e) {
 	try {
@@ -344,6 +345,7 @@ public class YahrzeitTextBox : Control {
 	dialog.Color = rtb.SelectionColor;
 	if (dialog.ShowDialog() == DialogResult.OK)
 		rtb.SelectionColor = dialog.Color;
+	dialog.Dispose();
    }
 
    public override Color BackColor {

@@ -322,6 +322,11 @@ public class CaptionControl : Control
       // control's right edge.
       e.Graphics.DrawString(jewishDateEnglish, jewishDateEnglishFont, jewishDateEnglishBrush, ClientSize.Width, yJewishDateAndTime,                        sf);
       e.Graphics.DrawString(jewishDateHebrew , jewishDateHebrewFont , jewishDateHebrewBrush , ClientSize.Width, yJewishDateAndTime+jewishDateEnglishHeight, sf);
+      gregorianDateBrush.Dispose();
+      timeBrush.Dispose();
+      jewishDateEnglishBrush.Dispose();
+      jewishDateHebrewBrush.Dispose();
+      sf.Dispose();
 
       int space1 = Math.Max(gregorianDateWidth, timeWidth                        );
       int space2 = Math.Max(jewishDateEnglishWidth , jewishDateHebrewWidth);
@@ -391,6 +396,7 @@ public class YahrzeitScreen : Control
    Drawer             drawer;
    ArrayList          keyActions;
    YahrzeitData       yahrzeitData;
+   ContextMenuStrip   menuStrip;
 
    public YahrzeitScreen(Settings settings)
    {
@@ -734,7 +740,10 @@ public class YahrzeitScreen : Control
 
             if(hasHtmlPerson || hasHtmlRelatives)
             {
-               ContextMenuStrip menuStrip = new ContextMenuStrip();
+               // The menu of the click before is closed by now; only the newest one is kept.
+               if(menuStrip != null)
+                  menuStrip.Dispose();
+               menuStrip = new ContextMenuStrip();
 
                if(hasHtmlPerson)
                   menuStrip.Items.Add(new ToolStripMenuItem("More info about person...", null, new EventHandler(menuItemPersonClicked)));
@@ -768,6 +777,7 @@ public class YahrzeitScreen : Control
    {
       HTMLViewer viewer = new HTMLViewer(html);
       viewer.ShowDialog();
+      viewer.Dispose();
    }
 
    //////////////////////////////////////////////////////////////////////////
@@ -1009,7 +1019,7 @@ public abstract class SettingsBase
       if(s != "")
       {
          string name = "";
-         int    size = 0;
+         float  size = 0;
          FontStyle style = FontStyle.Regular;
 
          string[] fontCharacteristics = s.Split(new char[] {';'});
@@ -1023,7 +1033,7 @@ public abstract class SettingsBase
             else
             if(split[0]=="size")
             {
-               size = Convert.ToInt32(split[1]);
+               size = Convert.ToSingle(split[1]);
             }
             else
             if(split[0]=="bold")

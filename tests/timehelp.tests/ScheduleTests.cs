@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 public class ScheduleTests : IDisposable
@@ -83,6 +85,48 @@ public class ScheduleTests : IDisposable
 		Assert.Contains("ObjType=STR:Clock", preview.GetReturnData());
 		Assert.DoesNotContain("CLOCK", preview.GetReturnData());
 		Assert.DoesNotContain("DIGITAL", preview.GetReturnData());
+
+		// A screen designed with the digital clock gets an analog clock in the clock label's place.
+		Preview designed = timeHelp.GetPreviewObject("X=INT:1&Y=INT:2&ID=STR:CLOCK&ObjType=STR:Label", true, true, PreviewType.Standard);
+		designed.FetchReturnData();
+		Assert.Contains("ObjType=STR:Clock", designed.GetReturnData());
+		Assert.DoesNotContain("CLOCK", designed.GetReturnData());
+	}
+
+	private static void Mouse(Preview editor, string handler, int x, int y)
+	{
+		typeof(Control).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+	}
+
+	[Fact]
+	public void TheEditorDragsAndResizesPictures()
+	{
+		TimeHelp timeHelp = new TimeHelp();
+		// A picture whose file is missing, at 50,60 and 30 by 20.
+		Preview editor = timeHelp.GetPreviewObject("X=INT:50&Y=INT:60&FileName=STR:none%002Epng&Width=INT:30&Height=INT:20&ObjType=STR:Image", false, false, PreviewType.Standard);
+		// Dragged by a point inside it, past the left edge of the window and back.
+		Mouse(editor, "OnMouseDown", 55, 65);
+		Mouse(editor, "OnMouseMove", 4, 65);
+		Mouse(editor, "OnMouseMove", 20, 65);
+		Mouse(editor, "OnMouseUp", 30, 65);
+		// Its right edge dragged out, then onto its left edge.
+		Mouse(editor, "OnMouseDown", 60, 70);
+		Mouse(editor, "OnMouseMove", 100, 70);
+		Mouse(editor, "OnMouseUp", 100, 70);
+		editor.FetchReturnData();
+		Assert.StartsWith("X=INT:25&Y=INT:60&FileName=STR:none%002Epng&Width=INT:75&", editor.GetReturnData());
+		editor.Dispose();
+
+		Bitmap red = new Bitmap(4, 4);
+		red.Save("red.png", ImageFormat.Png);
+		red.Dispose();
+		editor = timeHelp.GetPreviewObject("X=INT:50&Y=INT:60&FileName=STR:red%002Epng&Width=INT:30&Height=INT:20&ObjType=STR:Image", false, false, PreviewType.Standard);
+		Mouse(editor, "OnMouseDown", 85, 70);
+		Mouse(editor, "OnMouseMove", 50, 70);
+		Mouse(editor, "OnMouseUp", 50, 70);
+		editor.FetchReturnData();
+		Assert.Contains("&Width=INT:0&", editor.GetReturnData());
+		editor.Dispose();
 	}
 
 	[Fact]

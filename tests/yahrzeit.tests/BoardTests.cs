@@ -80,6 +80,15 @@ public class BoardTests : IDisposable
 		Assert.Equal(new int[] { 5, 3, 1990 }, new int[] { y.gday, y.gmonth, y.gyear });
 		Assert.True(y.afterSunset);
 		Assert.Equal("/tmp/A=B.html", y.htmlPerson);
+
+		// The settings dialog's list sizes the date column by the dates, not by the names.
+		list.Add(Record("C", 28, 9, 1991, false));
+		file.SaveList(list);
+		Settings settings = new Settings();
+		EventsForm form = new EventsForm(new YahrzeitFile(), new Size(200, 100), new Drawer(settings), settings);
+		ListView listview = (ListView)typeof(EventsForm).GetField("listview", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+		Assert.Equal(TextRenderer.MeasureText("28 September 1991", listview.Font).Width + 20, listview.Columns[1].Width);
+		form.Dispose();
 	}
 
 	[Fact]
@@ -92,6 +101,7 @@ public class BoardTests : IDisposable
 		settings.SetJewishLanguage(LanguageCode.Userdefined);
 		settings.SetCaptionText("{\\rtf1 caption;\r\n}");
 		settings.SetTimeFormat2412(12);
+		settings.SetTimeFont(new Font("Times New Roman", 10.5f));
 		settings.Save();
 
 		Settings loaded = new Settings();
@@ -102,12 +112,15 @@ public class BoardTests : IDisposable
 		Assert.Equal(LanguageCode.English, loaded.GetGregorianLanguage());
 		Assert.Equal("{\\rtf1 caption;\r\n}", loaded.GetCaptionText());
 		Assert.Equal(12, loaded.GetTimeFormat2412());
+		Assert.Equal(10.5f, loaded.GetTimeFont().SizeInPoints);
 	}
 
 	[Fact]
 	public void TypedDAndTReachTheDebugKeys()
 	{
 		MyDateTime.Init("13.12.2026,10:00:00");
+		// A date that does not exist is refused like a wrong format, and the clock stays.
+		Assert.False(MyDateTime.Init("31.02.2027,10:00:00"));
 		YahrzeitScreen screen = new YahrzeitScreen(new Settings());
 		StringWriter console = new StringWriter();
 		TextWriter old = Console.Out;
@@ -121,6 +134,7 @@ public class BoardTests : IDisposable
 			Console.SetOut(old);
 		}
 		Assert.Contains("2026", console.ToString());
+		Assert.DoesNotContain("2027", console.ToString());
 	}
 
 	[Fact]

@@ -37,9 +37,7 @@ namespace Yahrzeit
         private int countCols;
 
         /// <summary>
-        /// timeFormatLeadingZeroesInHours, timeFormatHourMinuteSeparator and timeFormat2412 are
-        /// left at false, null and 0 here. They only get their real defaults (true, ":", 24) when
-        /// Load runs.
+        /// The in-memory defaults are the same as Load's fallbacks.
         /// </summary>
         public Settings() : base("yahrzeit-settings")
         {
@@ -50,6 +48,9 @@ namespace Yahrzeit
             gregorianLanguage = LanguageCode.English;
             captionText = CAPTIONTEXT_DEFAULT;
             boxBorderColor = Color.White;
+            timeFormatLeadingZeroesInHours = true;
+            timeFormatHourMinuteSeparator = ":";
+            timeFormat2412 = 24;
             gregorianDateFont = new Font("Times New Roman", 16f);
             gregorianDateColor = Color.Black;
             timeFont = new Font("Times New Roman", 16f);
