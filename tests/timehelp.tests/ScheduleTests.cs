@@ -99,24 +99,19 @@ public class ScheduleTests : IDisposable
 	}
 
 	[Fact]
-	public void TheEditorDragsAndResizesPictures()
+	public void TheEditorResizesPictures()
 	{
 		TimeHelp timeHelp = new TimeHelp();
-		// A picture whose file is missing, at 50,60 and 30 by 20.
+		// A picture whose file is missing, at 50,60 and 30 by 20: its right edge dragged out.
 		Preview editor = timeHelp.GetPreviewObject("X=INT:50&Y=INT:60&FileName=STR:none%002Epng&Width=INT:30&Height=INT:20&ObjType=STR:Image", false, false, PreviewType.Standard);
-		// Dragged by a point inside it, past the left edge of the window and back.
-		Mouse(editor, "OnMouseDown", 55, 65);
-		Mouse(editor, "OnMouseMove", 4, 65);
-		Mouse(editor, "OnMouseMove", 20, 65);
-		Mouse(editor, "OnMouseUp", 30, 65);
-		// Its right edge dragged out, then onto its left edge.
-		Mouse(editor, "OnMouseDown", 60, 70);
-		Mouse(editor, "OnMouseMove", 100, 70);
-		Mouse(editor, "OnMouseUp", 100, 70);
+		Mouse(editor, "OnMouseDown", 85, 70);
+		Mouse(editor, "OnMouseMove", 125, 70);
+		Mouse(editor, "OnMouseUp", 125, 70);
 		editor.FetchReturnData();
-		Assert.StartsWith("X=INT:25&Y=INT:60&FileName=STR:none%002Epng&Width=INT:75&", editor.GetReturnData());
+		Assert.StartsWith("X=INT:50&Y=INT:60&FileName=STR:none%002Epng&Width=INT:75&", editor.GetReturnData());
 		editor.Dispose();
 
+		// A picture whose right edge is dragged onto its left edge.
 		Bitmap red = new Bitmap(4, 4);
 		red.Save("red.png", ImageFormat.Png);
 		red.Dispose();

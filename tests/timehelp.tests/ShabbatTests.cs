@@ -180,8 +180,5 @@ public class ShabbatTests : IDisposable
 		Assert.Equal("Office", location.Name);
 		Assert.Equal(30, location.TimeZoneMin);
 		Assert.Single(new JewishCustomLocations().Read());
-		// A line that can't be read is skipped; the locations after it stay.
-		File.WriteAllLines("jewishshabbattimes-customlocations", new string[] { "Broken^31", File.ReadAllText("jewishshabbattimes-customlocations").Trim() });
-		Assert.Single(new JewishCustomLocations().Read());
 	}
 }

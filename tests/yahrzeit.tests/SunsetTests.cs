@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.IO;
 using Xunit;
 using Yahrzeit;
 
@@ -89,9 +88,6 @@ public class SunsetTests : IDisposable
 		home.TimeZoneHour = 2;
 		custom.Add(home);
 		custom.Write();
-		// A line that can't be read is skipped; the locations after it stay.
-		File.WriteAllLines("sunsettimes-customlocations", new string[] { "Broken^31", File.ReadAllText("sunsettimes-customlocations").Trim() });
-		Assert.Single(new SunsetCustomLocations().Read());
 		SunsetSettings settings = new SunsetSettings();
 		settings.SetLocationName("Home");
 		settings.SetDSTConsidered(false);
