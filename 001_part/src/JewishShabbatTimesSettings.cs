@@ -33,11 +33,11 @@ public class JewishShabbatTimesSettings {
 
         considerDST = true;
         dstStartType = DSTType.Common;
-        dstStartWeekNo = -1;
+        dstStartWeekNo = DaylightSavingsRule.Last;
         dstStartWeekday = System.DayOfWeek.Sunday;
         dstStartMonth = 3;
         dstEndType = DSTType.Common;
-        dstEndWeekNo = -1;
+        dstEndWeekNo = DaylightSavingsRule.Last;
         dstEndWeekday = System.DayOfWeek.Sunday;
         dstEndMonth = 10;
 

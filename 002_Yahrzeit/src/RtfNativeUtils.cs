@@ -186,7 +186,7 @@ public class RtfNativeUtils {
       public string szFaceName;
    }
 
-   private const int EM_SETCHARFORMAT = 0x0400+68;
+   private const int EM_SETCHARFORMAT = WM_USER+68;
    private const int SCF_DEFAULT = 0x0000;
    private const uint CFM_FACE = 0x20000000;
    private const uint CFM_SIZE = 0x80000000;

@@ -45,7 +45,7 @@ class SunsetLocationDialog : Form
 
 		// set form size
 		this.Size=new Size(400,250); // estimation
-		this.Text=sunsetStrings.GetString(13);
+		this.Text=sunsetStrings.GetString(SunsetStrings.CAPTION_LOCATION);
 
 		// borders
 		this.FormBorderStyle=FormBorderStyle.FixedDialog;
@@ -57,19 +57,19 @@ class SunsetLocationDialog : Form
 
 		// labels for textboxes
 		Label labelName=new Label();
-		labelName.Text=sunsetStrings.GetString(14);
+		labelName.Text=sunsetStrings.GetString(SunsetStrings.LABEL_NAME);
 		labelName.AutoSize=true;
 		Label labelLatitude=new Label();
-		labelLatitude.Text=sunsetStrings.GetString(15);
+		labelLatitude.Text=sunsetStrings.GetString(SunsetStrings.LABEL_LATITUDE);
 		labelLatitude.AutoSize=true;
 		Label labelLongitude=new Label();
-		labelLongitude.Text=sunsetStrings.GetString(16);
+		labelLongitude.Text=sunsetStrings.GetString(SunsetStrings.LABEL_LONGITUDE);
 		labelLongitude.AutoSize=true;
 		Label labelTimeZone=new Label();
-		labelTimeZone.Text=sunsetStrings.GetString(23);
+		labelTimeZone.Text=sunsetStrings.GetString(SunsetStrings.LABEL_TIMEZONE);
 		labelTimeZone.AutoSize=true;
 		Label labelElevation=new Label();
-		labelElevation.Text=sunsetStrings.GetString(26);
+		labelElevation.Text=sunsetStrings.GetString(SunsetStrings.LABEL_ELEVATION);
 		labelElevation.AutoSize=true;
 		// Labels are measured before layout so every text box starts just right of the widest
 		// label, with 6 pixels of gap.
@@ -117,7 +117,7 @@ class SunsetLocationDialog : Form
 		textboxLatitudeDeg.Width=(int)g.MeasureString("0000",textboxLatitudeDeg.Font).Width; // estimation
 		Controls.Add(textboxLatitudeDeg);
 		Label deg1=new Label();
-		deg1.Text=sunsetStrings.GetString(17);
+		deg1.Text=sunsetStrings.GetString(SunsetStrings.TEXT_DEGREES);
 		deg1.AutoSize=true;
 		deg1.Location=new Point(textboxLatitudeDeg.Location.X+textboxLatitudeDeg.Width+10,spaceTop+2);
 		Controls.Add(deg1);
@@ -129,7 +129,7 @@ class SunsetLocationDialog : Form
 		textboxLatitudeMin.Width=(int)g.MeasureString("0000",textboxLatitudeMin.Font).Width; // estimation
 		Controls.Add(textboxLatitudeMin);
 		Label min1=new Label();
-		min1.Text=sunsetStrings.GetString(18);
+		min1.Text=sunsetStrings.GetString(SunsetStrings.TEXT_MINUTES);
 		min1.AutoSize=true;
 		min1.Location=new Point(textboxLatitudeMin.Location.X+textboxLatitudeMin.Width+10,spaceTop+2);
 		Controls.Add(min1);
@@ -140,11 +140,11 @@ class SunsetLocationDialog : Form
 		int posY=min1.Location.Y;
 		panelLatitude.Location=new Point(posX,posY);
 		radioLatitudeN=new RadioButton();
-		radioLatitudeN.Text=sunsetStrings.GetString(19);
+		radioLatitudeN.Text=sunsetStrings.GetString(SunsetStrings.RADIO_LATITUDE_N);
 		radioLatitudeN.AutoSize=true;
 		panelLatitude.Controls.Add(radioLatitudeN);
 		radioLatitudeS=new RadioButton();
-		radioLatitudeS.Text=sunsetStrings.GetString(20);
+		radioLatitudeS.Text=sunsetStrings.GetString(SunsetStrings.RADIO_LATITUDE_S);
 		radioLatitudeS.AutoSize=true;
 		radioLatitudeS.Location=new Point(radioLatitudeN.Location.X+radioLatitudeN.Width+10,0);
 		panelLatitude.Controls.Add(radioLatitudeS);
@@ -173,7 +173,7 @@ class SunsetLocationDialog : Form
 		textboxLongitudeDeg.Width=(int)g.MeasureString("0000",textboxLongitudeDeg.Font).Width; // estimation
 		Controls.Add(textboxLongitudeDeg);
 		Label deg2=new Label();
-		deg2.Text=sunsetStrings.GetString(17);
+		deg2.Text=sunsetStrings.GetString(SunsetStrings.TEXT_DEGREES);
 		deg2.AutoSize=true;
 		deg2.Location=new Point(textboxLongitudeDeg.Location.X+textboxLongitudeDeg.Width+10,spaceTop+2);
 		Controls.Add(deg2);
@@ -185,7 +185,7 @@ class SunsetLocationDialog : Form
 		textboxLongitudeMin.Width=(int)g.MeasureString("0000",textboxLongitudeMin.Font).Width; // estimation
 		Controls.Add(textboxLongitudeMin);
 		Label min2=new Label();
-		min2.Text=sunsetStrings.GetString(18);
+		min2.Text=sunsetStrings.GetString(SunsetStrings.TEXT_MINUTES);
 		min2.AutoSize=true;
 		min2.Location=new Point(textboxLongitudeMin.Location.X+textboxLongitudeMin.Width+10,spaceTop+2);
 		Controls.Add(min2);
@@ -195,11 +195,11 @@ class SunsetLocationDialog : Form
 		posY=min2.Location.Y;
 		panelLongitude.Location=new Point(posX,posY);
 		radioLongitudeE=new RadioButton();
-		radioLongitudeE.Text=sunsetStrings.GetString(21);
+		radioLongitudeE.Text=sunsetStrings.GetString(SunsetStrings.RADIO_LONGITUDE_E);
 		radioLongitudeE.AutoSize=true;
 		panelLongitude.Controls.Add(radioLongitudeE);
 		radioLongitudeW=new RadioButton();
-		radioLongitudeW.Text=sunsetStrings.GetString(22);
+		radioLongitudeW.Text=sunsetStrings.GetString(SunsetStrings.RADIO_LONGITUDE_W);
 		radioLongitudeW.AutoSize=true;
 		radioLongitudeW.Location=new Point(radioLongitudeE.Location.X+radioLongitudeE.Width+10,0);
 		panelLongitude.Controls.Add(radioLongitudeW);
@@ -225,7 +225,7 @@ class SunsetLocationDialog : Form
 		textboxTimeZoneHour.Width=(int)g.MeasureString("0000",textboxTimeZoneHour.Font).Width; // estimation
 		Controls.Add(textboxTimeZoneHour);
 		Label hour=new Label();
-		hour.Text=sunsetStrings.GetString(24);
+		hour.Text=sunsetStrings.GetString(SunsetStrings.TEXT_TIMEZONE_HOURS);
 		hour.AutoSize=true;
 		hour.Location=new Point(textboxTimeZoneHour.Location.X+textboxTimeZoneHour.Width+10,spaceTop+2);
 		Controls.Add(hour);
@@ -237,7 +237,7 @@ class SunsetLocationDialog : Form
 		textboxTimeZoneMin.Width=(int)g.MeasureString("0000",textboxTimeZoneMin.Font).Width; // estimation
 		Controls.Add(textboxTimeZoneMin);
 		Label min3=new Label();
-		min3.Text=sunsetStrings.GetString(25);
+		min3.Text=sunsetStrings.GetString(SunsetStrings.TEXT_TIMEZONE_MINUTES);
 		min3.AutoSize=true;
 		min3.Location=new Point(textboxTimeZoneMin.Location.X+textboxTimeZoneMin.Width+10,spaceTop+2);
 		Controls.Add(min3);
@@ -256,7 +256,7 @@ class SunsetLocationDialog : Form
 		textboxElevation.Width=(int)g.MeasureString("00000",textboxName.Font).Width; // estimation
 		Controls.Add(textboxElevation);
 		Label meter=new Label();
-		meter.Text=sunsetStrings.GetString(27);
+		meter.Text=sunsetStrings.GetString(SunsetStrings.TEXT_ZERO_IF_UNKNOWN);
 		meter.AutoSize=true;
 		meter.Location=new Point(textboxElevation.Location.X+textboxElevation.Width+10,spaceTop+2);
 		Controls.Add(meter);
@@ -266,7 +266,7 @@ class SunsetLocationDialog : Form
 
 		// cancel button
 		Button buttonCancel=new Button();
-		buttonCancel.Text=sunsetStrings.GetString(5);
+		buttonCancel.Text=sunsetStrings.GetString(SunsetStrings.BUTTON_CANCEL);
 		// Cancel sits 10 pixels from the bottom-right corner; OK is placed 10 pixels to its left.
 		buttonCancel.Location=new Point(ClientSize.Width-100-10,ClientSize.Height-10-30);
 		buttonCancel.Size=new Size(100,30);
@@ -275,7 +275,7 @@ class SunsetLocationDialog : Form
 
 		// OK button
 		Button buttonOK=new Button();
-		buttonOK.Text=sunsetStrings.GetString(4);
+		buttonOK.Text=sunsetStrings.GetString(SunsetStrings.BUTTON_OK);
 		buttonOK.Size=new Size(100,30);
 		buttonOK.Location=new Point(buttonCancel.Location.X-10-buttonOK.Width,buttonCancel.Location.Y);
 		buttonOK.Click+=new EventHandler(buttonOKClicked);
@@ -312,48 +312,48 @@ class SunsetLocationDialog : Form
 		// something wrong in the fields (unexisting city, etc...?)
 		if (textboxName.Text=="")
 		{
-			MessageBox.Show(sunsetStrings.GetString(28),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_NAME_REQUIRED),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		// check if locations already exists
 		else if (forbiddenLocations.Contains(textboxName.Text))
 		{
-			MessageBox.Show(sunsetStrings.GetString(9),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_LOCATION_EXISTS),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		else if (!SunsetSettings.checkNumber(textboxLatitudeDeg,0,65))
 		{
-			MessageBox.Show(sunsetStrings.GetString(29),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_LATITUDE_DEGREES_INVALID),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		else if (!SunsetSettings.checkNumber(textboxLatitudeMin,0,59))
 		{
-			MessageBox.Show(sunsetStrings.GetString(30),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_LATITUDE_MINUTES_INVALID),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		else if (!radioLatitudeN.Checked && !radioLatitudeS.Checked)
 		{
-			MessageBox.Show(sunsetStrings.GetString(31),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_N_OR_S_REQUIRED),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		else if (!SunsetSettings.checkNumber(textboxLongitudeDeg,0,180))
 		{
-			MessageBox.Show(sunsetStrings.GetString(32),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_LONGITUDE_DEGREES_INVALID),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		else if (!SunsetSettings.checkNumber(textboxLongitudeMin,0,59))
 		{
-			MessageBox.Show(sunsetStrings.GetString(33),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_LONGITUDE_MINUTES_INVALID),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		else if (!radioLongitudeE.Checked && !radioLongitudeW.Checked)
 		{
-			MessageBox.Show(sunsetStrings.GetString(34),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_E_OR_W_REQUIRED),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		else if (!SunsetSettings.checkNumber(textboxTimeZoneHour,-12,12))
 		{
-			MessageBox.Show(sunsetStrings.GetString(35),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_TIMEZONE_HOUR_INVALID),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		else if (!SunsetSettings.checkNumber(textboxTimeZoneMin,0,59))
 		{
-			MessageBox.Show(sunsetStrings.GetString(36),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_TIMEZONE_MIN_INVALID),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		else if (!SunsetSettings.checkNumber(textboxElevation,0))
 		{
-			MessageBox.Show(sunsetStrings.GetString(37),sunsetStrings.GetString(1),MessageBoxButtons.OK,MessageBoxIcon.Error);
+			MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_ELEVATION_INVALID),sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR),MessageBoxButtons.OK,MessageBoxIcon.Error);
 		}
 		else
 		{

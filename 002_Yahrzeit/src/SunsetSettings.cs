@@ -38,12 +38,12 @@ public class SunsetSettings
 		dstStartType = DSTType.Common;
         // Week numbers are whole numbers; the default -1 is passed unchanged into the rule built
         // in GetDaylightSavingsTime.
-        dstStartWeekNo = -1;
+        dstStartWeekNo = DaylightSavingsRule.Last;
 		dstStartWeekday = DayOfWeek.Sunday;
 		dstStartMonth =  3;
 
 		dstEndType = DSTType.Common;
-        dstEndWeekNo = -1;
+        dstEndWeekNo = DaylightSavingsRule.Last;
 		dstEndWeekday = DayOfWeek.Sunday;
 		dstEndMonth =  10;
 

@@ -49,7 +49,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	customLocationsList = customLocations.Read();
 
 	Size = new Size(600, 300);
-	Text = sunsetStrings.GetString(3); // Preferences
+	Text = sunsetStrings.GetString(SunsetStrings.CAPTION_SETTINGS); // Preferences
 
 	FormBorderStyle = FormBorderStyle.FixedDialog;
 	MinimizeBox = false;
@@ -57,7 +57,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	StartPosition = FormStartPosition.CenterScreen;
 
 	Button buttonCancel = new Button();
-	buttonCancel.Text = sunsetStrings.GetString(5); // Cancel
+	buttonCancel.Text = sunsetStrings.GetString(SunsetStrings.BUTTON_CANCEL); // Cancel
 	buttonCancel.Size = new Size(100, 30);
 	// The Cancel button is anchored 10 pixels in from the bottom-right corner, and OK is placed 10
 	// pixels to its left.
@@ -66,7 +66,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	buttonCancel.Click += new EventHandler(buttonCancelClicked);
 
 	Button buttonOK = new Button();
-	buttonOK.Text = sunsetStrings.GetString(4); // OK
+	buttonOK.Text = sunsetStrings.GetString(SunsetStrings.BUTTON_OK); // OK
 	buttonOK.Size = new Size(100, 30);
 	buttonOK.Location = new Point(buttonCancel.Location.X - 10 - buttonOK.Width,
 				      ClientSize.Height - buttonOK.Height - 10);
@@ -123,7 +123,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 
     void CreateTabLocations(TabControl tabControl, Graphics gMeasure) {
 	tabPageLocations = new TabPage();
-	tabPageLocations.Text = sunsetStrings.GetString(10);
+	tabPageLocations.Text = sunsetStrings.GetString(SunsetStrings.TABPAGE_LOCATIONS);
 
 	listboxLocations = new ListBox();
 	listboxLocations.Location = new Point(5, 5);
@@ -131,17 +131,17 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	    new EventHandler(listboxLocationsSelectedValueChanged);
 
 	buttonLocationAdd = new Button();
-	buttonLocationAdd.Text = sunsetStrings.GetString(6);	// Add...
+	buttonLocationAdd.Text = sunsetStrings.GetString(SunsetStrings.BUTTON_ADD);	// Add...
 	buttonLocationAdd.Size = new Size(100, 30);
 	buttonLocationAdd.Click += new EventHandler(buttonLocationAddClicked);
 
 	buttonLocationModify = new Button();
-	buttonLocationModify.Text = sunsetStrings.GetString(7);	// Modify...
+	buttonLocationModify.Text = sunsetStrings.GetString(SunsetStrings.BUTTON_EDIT);	// Modify...
 	buttonLocationModify.Size = new Size(100, 30);
 	buttonLocationModify.Click += new EventHandler(buttonLocationModifyClicked);
 
 	buttonLocationRemove = new Button();
-	buttonLocationRemove.Text = sunsetStrings.GetString(8);	// Remove...
+	buttonLocationRemove.Text = sunsetStrings.GetString(SunsetStrings.BUTTON_REMOVE);	// Remove...
 	buttonLocationRemove.Size = new Size(100, 30);
 	buttonLocationRemove.Click += new EventHandler(buttonLocationRemoveClicked);
 
@@ -160,8 +160,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	string locationName = (string) listboxLocations.SelectedItem;
 	if (locationName == null) {
 	    tabControl.SelectTab(tabPageLocations);
-	    MessageBox.Show(sunsetStrings.GetString(11), // No location was selected.  Please select a location.
-			    sunsetStrings.GetString(1), // Error
+	    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.LOCATION_REQUIRED), // No location was selected.  Please select a location.
+			    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 			    MessageBoxButtons.OK,
 			    MessageBoxIcon.Error);
 	    return false;
@@ -296,8 +296,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
     }
 
     void buttonLocationRemoveClicked(object sender, EventArgs e) {
-	if (MessageBox.Show(sunsetStrings.GetString(12), // Discard the selected custom location?
-			    sunsetStrings.GetString(2), // Question
+	if (MessageBox.Show(sunsetStrings.GetString(SunsetStrings.REALLY_REMOVE_LOCATION), // Discard the selected custom location?
+			    sunsetStrings.GetString(SunsetStrings.CAPTION_QUESTION), // Question
 			    MessageBoxButtons.YesNo,
 			    MessageBoxIcon.Question)
 		== DialogResult.Yes) {
@@ -322,24 +322,24 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 
     void CreateTabDST(TabControl tabControl, Graphics gMeasure) {
 	tabPageDaylightSavingsTime = new TabPage();
-	tabPageDaylightSavingsTime.Text = sunsetStrings.GetString(38); // Daylight Savings Time
+	tabPageDaylightSavingsTime.Text = sunsetStrings.GetString(SunsetStrings.TABPAGE_DST); // Daylight Savings Time
 
 	Panel panelDST = new Panel();
 
 	radioDSTNone = new RadioButton();
-	radioDSTNone.Text = sunsetStrings.GetString(39); // Don't consider Daylight Savings Time
+	radioDSTNone.Text = sunsetStrings.GetString(SunsetStrings.RADIO_DST_NONE); // Don't consider Daylight Savings Time
 	radioDSTNone.AutoSize = true;
 	radioDSTNone.Click += new EventHandler(DSTRadioClicked);
 
 	radioDSTUse = new RadioButton();
-	radioDSTUse.Text = sunsetStrings.GetString(40); // Consider Daylight Savings Time starting . . . ending . . .
+	radioDSTUse.Text = sunsetStrings.GetString(SunsetStrings.RADIO_DST_USE); // Consider Daylight Savings Time starting . . . ending . . .
 	radioDSTUse.AutoSize = true;
 	radioDSTUse.Click += new EventHandler(DSTRadioClicked);
 
 	panelDSTStart = new Panel();
 
 	labelDSTStart = new Label();
-	labelDSTStart.Text = sunsetStrings.GetString(41); // starting
+	labelDSTStart.Text = sunsetStrings.GetString(SunsetStrings.LABEL_START); // starting
 	labelDSTStart.AutoSize = true;
 
 	radioDSTStartCommon = new RadioButton();
@@ -348,11 +348,11 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	radioDSTStartCommon.Click += new EventHandler(DSTRadioClicked);
 
 	comboDSTStartCommonNth = new ComboBox();
-	comboDSTStartCommonNth.Items.Add(sunsetStrings.GetString(43)); // first
-	comboDSTStartCommonNth.Items.Add(sunsetStrings.GetString(44)); // second
-	comboDSTStartCommonNth.Items.Add(sunsetStrings.GetString(45)); // third
-	comboDSTStartCommonNth.Items.Add(sunsetStrings.GetString(46)); // fourth
-	comboDSTStartCommonNth.Items.Add(sunsetStrings.GetString(47)); // last
+	comboDSTStartCommonNth.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_NTH_1)); // first
+	comboDSTStartCommonNth.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_NTH_2)); // second
+	comboDSTStartCommonNth.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_NTH_3)); // third
+	comboDSTStartCommonNth.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_NTH_4)); // fourth
+	comboDSTStartCommonNth.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_LAST)); // last
 	AutoSizeCombobox(comboDSTStartCommonNth);
 	comboDSTStartCommonNth.DropDownStyle = ComboBoxStyle.DropDownList;
 
@@ -362,7 +362,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	comboDSTStartCommonWeekday.DropDownStyle = ComboBoxStyle.DropDownList;
 
 	labelDSTStartCommonOf = new Label();
-	labelDSTStartCommonOf.Text = sunsetStrings.GetString(52); // of
+	labelDSTStartCommonOf.Text = sunsetStrings.GetString(SunsetStrings.TEXT_DST_OF); // of
 	labelDSTStartCommonOf.AutoSize = true;
 
 	comboDSTStartCommonMonth = new ComboBox();
@@ -376,8 +376,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	radioDSTStartIsrael.Click += new EventHandler(DSTRadioClicked);
 
 	comboDSTStartIsraelFirstLast = new ComboBox();
-	comboDSTStartIsraelFirstLast.Items.Add(sunsetStrings.GetString(48)); // first
-	comboDSTStartIsraelFirstLast.Items.Add(sunsetStrings.GetString(47)); // last
+	comboDSTStartIsraelFirstLast.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_FIRST)); // first
+	comboDSTStartIsraelFirstLast.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_LAST)); // last
 	comboDSTStartIsraelFirstLast.SelectedIndexChanged
 	    += new EventHandler(DSTIsraelBeforeAfterSelectedIndexChanged);
 	AutoSizeCombobox(comboDSTStartIsraelFirstLast);
@@ -405,7 +405,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	panelDSTEnd = new Panel();
 
 	labelDSTEnd = new Label();
-	labelDSTEnd.Text = sunsetStrings.GetString(42); // ending
+	labelDSTEnd.Text = sunsetStrings.GetString(SunsetStrings.LABEL_END); // ending
 	labelDSTEnd.AutoSize = true;
 
 	radioDSTEndCommon = new RadioButton();
@@ -414,11 +414,11 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	radioDSTEndCommon.Click += new EventHandler(DSTRadioClicked);
 
 	comboDSTEndCommonNth = new ComboBox();
-	comboDSTEndCommonNth.Items.Add(sunsetStrings.GetString(43)); // first
-	comboDSTEndCommonNth.Items.Add(sunsetStrings.GetString(44)); // second
-	comboDSTEndCommonNth.Items.Add(sunsetStrings.GetString(45)); // third
-	comboDSTEndCommonNth.Items.Add(sunsetStrings.GetString(46)); // fourth
-	comboDSTEndCommonNth.Items.Add(sunsetStrings.GetString(47)); // last
+	comboDSTEndCommonNth.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_NTH_1)); // first
+	comboDSTEndCommonNth.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_NTH_2)); // second
+	comboDSTEndCommonNth.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_NTH_3)); // third
+	comboDSTEndCommonNth.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_NTH_4)); // fourth
+	comboDSTEndCommonNth.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DST_LAST)); // last
 	AutoSizeCombobox(comboDSTEndCommonNth);
 	comboDSTEndCommonNth.DropDownStyle = ComboBoxStyle.DropDownList;
 
@@ -428,7 +428,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	comboDSTEndCommonWeekday.DropDownStyle = ComboBoxStyle.DropDownList;
 
 	labelDSTEndCommonOf = new Label();
-	labelDSTEndCommonOf.Text = sunsetStrings.GetString(52); // of
+	labelDSTEndCommonOf.Text = sunsetStrings.GetString(SunsetStrings.TEXT_DST_OF); // of
 	labelDSTEndCommonOf.AutoSize = true;
 
 	comboDSTEndCommonMonth = new ComboBox();
@@ -442,7 +442,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	radioDSTEndIsrael.Click += new EventHandler(DSTRadioClicked);
 
 	labelDSTEndIsraelLast = new Label();
-	labelDSTEndIsraelLast.Text = sunsetStrings.GetString(47); // last
+	labelDSTEndIsraelLast.Text = sunsetStrings.GetString(SunsetStrings.ITEM_DST_LAST); // last
 	labelDSTEndIsraelLast.AutoSize = true;
 
 	comboDSTEndIsraelWeekday = new ComboBox();
@@ -451,7 +451,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	comboDSTEndIsraelWeekday.DropDownStyle = ComboBoxStyle.DropDownList;
 
 	labelDSTEndIsraelBeforeYomKippur = new Label();
-	labelDSTEndIsraelBeforeYomKippur.Text = sunsetStrings.GetString(50); // before Yom Kippur
+	labelDSTEndIsraelBeforeYomKippur.Text = sunsetStrings.GetString(SunsetStrings.TEXT_BEFORE_YOM_KIPPUR); // before Yom Kippur
 	labelDSTEndIsraelBeforeYomKippur.AutoSize = true;
 
 	tabPageDaylightSavingsTime.Controls.Add(panelDST);
@@ -524,9 +524,9 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	labelDSTStartIsraelBefore.Location = new Point(comboDSTStartIsraelWeekday.Location.X + comboDSTStartIsraelWeekday.Width + 10, top - panelDSTStart.Location.Y);
 
 // All of the possible text strings for labelDSTStartIsraelBefore need to be measured.
-	int sizeBefore = (int) (gMeasure.MeasureString(sunsetStrings.GetString(49), // after
+	int sizeBefore = (int) (gMeasure.MeasureString(sunsetStrings.GetString(SunsetStrings.TEXT_BEFORE),
 							labelDSTStartIsraelBefore.Font)).Width;
-	int sizeAfter = (int) (gMeasure.MeasureString(sunsetStrings.GetString(51), // before
+	int sizeAfter = (int) (gMeasure.MeasureString(sunsetStrings.GetString(SunsetStrings.TEXT_AFTER),
 						      labelDSTStartIsraelBefore.Font)).Width;
 	int sizeBeforeAfter = Math.Max(sizeBefore, sizeAfter);
 
@@ -575,14 +575,14 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
     }
 
     void DSTIsraelBeforeAfterUpdate() {
-	// Index 0, "first", is paired with "before", and index 1, "last", is paired with "after". With
+	// Index 0, "first", is paired with "after", and index 1, "last", is paired with "before". With
 	// no selection, at index -1, the label is emptied.
 	switch (comboDSTStartIsraelFirstLast.SelectedIndex) {
 	  case 0:  // first
-	    labelDSTStartIsraelBefore.Text = sunsetStrings.GetString(51); // before
+	    labelDSTStartIsraelBefore.Text = sunsetStrings.GetString(SunsetStrings.TEXT_AFTER);
 	    break;
 	  case 1:  // last
-	    labelDSTStartIsraelBefore.Text = sunsetStrings.GetString(49); // after
+	    labelDSTStartIsraelBefore.Text = sunsetStrings.GetString(SunsetStrings.TEXT_BEFORE);
 	    break;
 	  default:
 	    // This covers index -1, when no first/last choice is loaded yet.
@@ -656,28 +656,28 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
     }
 
     void DSTFillWeekdays(ComboBox combobox) {
-	combobox.Items.Add(sunsetStrings.GetString(53)); // Sunday
-	combobox.Items.Add(sunsetStrings.GetString(54)); // Monday
-	combobox.Items.Add(sunsetStrings.GetString(55)); // Tuesday
-	combobox.Items.Add(sunsetStrings.GetString(56)); // Wednesday
-	combobox.Items.Add(sunsetStrings.GetString(57)); // Thursday
-	combobox.Items.Add(sunsetStrings.GetString(58)); // Friday
-	combobox.Items.Add(sunsetStrings.GetString(59)); // Saturday
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_SUNDAY)); // Sunday
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_MONDAY)); // Monday
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_TUESDAY)); // Tuesday
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_WEDNESDAY)); // Wednesday
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_THURSDAY)); // Thursday
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_FRIDAY)); // Friday
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_SATURDAY)); // Saturday
     }
 
     void DSTFillMonths(ComboBox combobox) {
-	combobox.Items.Add(sunsetStrings.GetString(60)); // January
-	combobox.Items.Add(sunsetStrings.GetString(61)); // February
-	combobox.Items.Add(sunsetStrings.GetString(62)); // March
-	combobox.Items.Add(sunsetStrings.GetString(63)); // April
-	combobox.Items.Add(sunsetStrings.GetString(64)); // May
-	combobox.Items.Add(sunsetStrings.GetString(65)); // June
-	combobox.Items.Add(sunsetStrings.GetString(66)); // July
-	combobox.Items.Add(sunsetStrings.GetString(67)); // August
-	combobox.Items.Add(sunsetStrings.GetString(68)); // September
-	combobox.Items.Add(sunsetStrings.GetString(69)); // October
-	combobox.Items.Add(sunsetStrings.GetString(70)); // November
-	combobox.Items.Add(sunsetStrings.GetString(71)); // December
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_JANUARY)); // January
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_FEBRUARY)); // February
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_MARCH)); // March
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_APRIL)); // April
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_MAY)); // May
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_JUNE)); // June
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_JULY)); // July
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_AUGUST)); // August
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_SEPTEMBER)); // September
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_OCTOBER)); // October
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_NOVEMBER)); // November
+	combobox.Items.Add(sunsetStrings.GetString(SunsetStrings.ITEM_DECEMBER)); // December
     }
 
     void FillTabDST() {
@@ -780,7 +780,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	    return 2; // third
 	  case 4:
 	    return 3; // fourth
-	  case -1:
+	  case DaylightSavingsRule.Last:
 	    return 4; // last
 	  default:
 	    throw new ArgumentException();
@@ -800,7 +800,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	  case 3:
 	    return 4; // fourth
 	  case 4:
-	    return -1; // last
+	    return DaylightSavingsRule.Last;
 	  default:
 	    throw new ArgumentException();
 	}
@@ -814,7 +814,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	switch (weekNo) {
 	  case 1:
 	    return 0; // first
-	  case -1:
+	  case DaylightSavingsRule.Last:
 	    return 1; // last
 	  default:
 	    throw new ArgumentException();
@@ -825,7 +825,7 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	  case 0:
 	    return 1; // first
 	  case 1:
-	    return -1; // last
+	    return DaylightSavingsRule.Last;
 	  default:
 	    throw new ArgumentException();
 	}
@@ -840,8 +840,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	    if (radioDSTStartCommon.Checked) {
 		if (comboDSTStartCommonNth.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(72), // Ordinal (first, second, third, ...) was not selected.  Please select an ordinal.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_NTH_REQUIRED), // Ordinal (first, second, third, ...) was not selected.  Please select an ordinal.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTStartCommonNth.Focus();
@@ -849,8 +849,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 		}
 		if (comboDSTStartCommonWeekday.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(73), // Weekday was not selected.  Please select a weekday.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_WEEKDAY_REQUIRED), // Weekday was not selected.  Please select a weekday.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTStartCommonWeekday.Focus();
@@ -858,8 +858,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 		}
 		if (comboDSTStartCommonMonth.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(74), // Month was not selected.  Please select a month.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_MONTH_REQUIRED), // Month was not selected.  Please select a month.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTStartCommonMonth.Focus();
@@ -868,8 +868,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	    } else if (radioDSTStartIsrael.Checked) {
 		if (comboDSTStartIsraelFirstLast.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(75), // Ordinal (first, last) was not selected.  Please select "first" or "last."
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_FIRST_OR_LAST_REQUIRED), // Ordinal (first, last) was not selected.  Please select "first" or "last."
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTStartIsraelFirstLast.Focus();
@@ -877,8 +877,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 		}
 		if (comboDSTStartIsraelWeekday.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(73), // Weekday was not selected.  Please select a weekday.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_WEEKDAY_REQUIRED), // Weekday was not selected.  Please select a weekday.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTStartIsraelWeekday.Focus();
@@ -886,8 +886,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 		}
 		if (comboDSTStartIsraelDay.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(76), // Day was not selected.  Please select a day.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_DAY_REQUIRED), // Day was not selected.  Please select a day.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTStartIsraelDay.Focus();
@@ -895,8 +895,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 		}
 		if (comboDSTStartIsraelMonth.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(74), // Month was not selected.  Please select a month.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_MONTH_REQUIRED), // Month was not selected.  Please select a month.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTStartIsraelMonth.Focus();
@@ -909,8 +909,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 		int maxDayInMonth = DateTime.DaysInMonth(2001, month);
 		if (day > maxDayInMonth) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(77), // The day that was chosen is not a valid day for the month chosen.  Please select a valid day.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_DAY_INVALID), // The day that was chosen is not a valid day for the month chosen.  Please select a valid day.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTStartIsraelDay.Focus();
@@ -918,8 +918,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 		}
 	    } else {
 		tabControl.SelectTab(tabPageDaylightSavingsTime);
-		MessageBox.Show(sunsetStrings.GetString(78), // A rule was not chosen.  Please select a rule.
-				sunsetStrings.GetString(1), // Error
+		MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_RADIO_REQUIRED), // A rule was not chosen.  Please select a rule.
+				sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				MessageBoxButtons.OK,
 				MessageBoxIcon.Error);
 		return false;
@@ -927,8 +927,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	    if (radioDSTEndCommon.Checked) {
 		if (comboDSTEndCommonNth.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(72), // Ordinal (first, second, third, ...) was not selected.  Please select an ordinal.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_NTH_REQUIRED), // Ordinal (first, second, third, ...) was not selected.  Please select an ordinal.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTEndCommonNth.Focus();
@@ -936,8 +936,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 		}
 		if (comboDSTEndCommonWeekday.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(73), // Weekday was not selected.  Please select a weekday.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_WEEKDAY_REQUIRED), // Weekday was not selected.  Please select a weekday.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTEndCommonWeekday.Focus();
@@ -945,8 +945,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 		}
 		if (comboDSTEndCommonMonth.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(74), // Month was not selected.  Please select a month.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_MONTH_REQUIRED), // Month was not selected.  Please select a month.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTEndCommonMonth.Focus();
@@ -955,8 +955,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 	    } else if (radioDSTEndIsrael.Checked) {
 		if (comboDSTEndIsraelWeekday.SelectedIndex == -1) {
 		    tabControl.SelectTab(tabPageDaylightSavingsTime);
-		    MessageBox.Show(sunsetStrings.GetString(73), // Weekday was not selected.  Please select a weekday.
-				    sunsetStrings.GetString(1), // Error
+		    MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_WEEKDAY_REQUIRED), // Weekday was not selected.  Please select a weekday.
+				    sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				    MessageBoxButtons.OK,
 				    MessageBoxIcon.Error);
 		    comboDSTEndIsraelWeekday.Focus();
@@ -964,8 +964,8 @@ public class SunsetSettingsDialog: System.Windows.Forms.Form {
 		}
 	    } else {
 		tabControl.SelectTab(tabPageDaylightSavingsTime);
-		MessageBox.Show(sunsetStrings.GetString(78), // A rule was not chosen.  Please select a rule.
-				sunsetStrings.GetString(1), // Error
+		MessageBox.Show(sunsetStrings.GetString(SunsetStrings.ERROR_RADIO_REQUIRED), // A rule was not chosen.  Please select a rule.
+				sunsetStrings.GetString(SunsetStrings.CAPTION_ERROR), // Error
 				MessageBoxButtons.OK,
 				MessageBoxIcon.Error);
 		return false;

@@ -514,7 +514,7 @@ public class YahrzeitScreen : Control
       {
          // Keys.A to Keys.Z are mapped to 'A' to 'Z' (65 upward). Example: Keys.F gives 'F', which
          // matches the 'f' action through the case test below.
-         PerformKeyPressAction(Convert.ToChar(65+(((int) e.KeyCode) - ((int) Keys.A))));
+         PerformKeyPressAction(Convert.ToChar('A'+(((int) e.KeyCode) - ((int) Keys.A))));
       }
    }
 
