@@ -97,8 +97,8 @@ public class AnalogClock
 		// Box top starts 30 px under the bottom of the label text.
 		int difftop = labelDate.Location.Y + sizey + 30;
 		int half = Convert.ToInt32(ClientSize.Height/(2*prop));
-		int xmiddle = Convert.ToInt32(ClientSize.Width/2);
-		int ymiddle = difftop + Convert.ToInt32(half);
+		int xmiddle = ClientSize.Width/2;
+		int ymiddle = difftop + half;
 		x1 = xmiddle - half;
 		y1 = ymiddle - half;
 		x2 = xmiddle + half;

@@ -309,12 +309,10 @@ public class Preview : Form
                 int width2 = selectedObject.GetWidth(g);
                 int height2 = selectedObject.GetHeight(g);
                 if (resizeX) {
-                    int sizeX = width2;
-                    selectedObject.SetDimensions(x2, y2, x2 + width2, y2 + sizeX);
+                    selectedObject.SetDimensions(x2, y2, x2 + width2, y2 + width2);
                 }
                 else if (resizeY) {
-                    int sizeY = height2;
-                    selectedObject.SetDimensions(x2, y2, x2 + sizeY, y2 + height2);
+                    selectedObject.SetDimensions(x2, y2, x2 + height2, y2 + height2);
                 }
             }
 
@@ -538,10 +536,10 @@ public class Preview : Form
     {
         // Each value is written as "TYPE:payload". LoadValue reads the tag before the first ':'
         // and keeps only the text up to the next ':'. Escaping is what keeps payloads free of ':'.
-        if (value is int || value is Int32) {
+        if (value is int) {
             return "INT:" + value.ToString();
         }
-        else if (value is string || value is String) {
+        else if (value is string) {
             return "STR:" + EscapeString((string)value);
         }
         else if (value is Font) {
@@ -551,7 +549,7 @@ public class Preview : Form
             int size = (int)Math.Floor(font.Size + 0.5);
             return
                 "FONT:" +
-                "NAME#" + EscapeString((string)font.Name) +
+                "NAME#" + EscapeString(font.Name) +
                 "|" +
                 "SIZE#" + size +
                 "|" +
@@ -620,7 +618,7 @@ public class Preview : Form
             if (italic) fontStyle |= FontStyle.Italic;
             if (underline) fontStyle |= FontStyle.Underline;
             if (strikeout) fontStyle |= FontStyle.Strikeout;
-            return new Font(name, (float)size, fontStyle);
+            return new Font(name, size, fontStyle);
         }
         else if (typeAndValue[0] == "COLOR") {
             string[] colorValues = typeAndValue[1].Split('/');

@@ -947,7 +947,7 @@ public class EventsForm : Form
 			dlgGregorianDateColor = fd.Color;
 			// Rounds the chosen size to whole points: 10.5 gives 11 and 10.4 gives 10. Name and
 			// style are kept.
-			dlgGregorianDateFont = new Font(fd.Font.Name, (int)System.Math.Floor((float)(fd.Font.SizeInPoints) + 0.5F), fd.Font.Style);
+			dlgGregorianDateFont = new Font(fd.Font.Name, (int)System.Math.Floor(fd.Font.SizeInPoints + 0.5F), fd.Font.Style);
 			
 			ResizeControls();
 		}
@@ -967,7 +967,7 @@ public class EventsForm : Form
 		if (fd.ShowDialog() == DialogResult.OK)
 		{
 			dlgTimeColor = fd.Color;
-			dlgTimeFont = new Font(fd.Font.Name, (int)System.Math.Floor((float)(fd.Font.SizeInPoints) + 0.5F), fd.Font.Style);
+			dlgTimeFont = new Font(fd.Font.Name, (int)System.Math.Floor(fd.Font.SizeInPoints + 0.5F), fd.Font.Style);
 
 			ResizeControls();
 		}
@@ -987,7 +987,7 @@ public class EventsForm : Form
 		if (fd.ShowDialog() == DialogResult.OK)
 		{
 			dlgJewishDateEnglishColor = fd.Color;
-			dlgJewishDateEnglishFont = new Font(fd.Font.Name, (int)System.Math.Floor((float)(fd.Font.SizeInPoints) + 0.5F), fd.Font.Style);
+			dlgJewishDateEnglishFont = new Font(fd.Font.Name, (int)System.Math.Floor(fd.Font.SizeInPoints + 0.5F), fd.Font.Style);
 
 			ResizeControls();
 		}
@@ -1007,7 +1007,7 @@ public class EventsForm : Form
 		if (fd.ShowDialog() == DialogResult.OK)
 		{
 			dlgJewishDateHebrewColor = fd.Color;
-			dlgJewishDateHebrewFont = new Font(fd.Font.Name, (int)System.Math.Floor((float)(fd.Font.SizeInPoints) + 0.5F), fd.Font.Style);
+			dlgJewishDateHebrewFont = new Font(fd.Font.Name, (int)System.Math.Floor(fd.Font.SizeInPoints + 0.5F), fd.Font.Style);
 			
 			ResizeControls();
 		}

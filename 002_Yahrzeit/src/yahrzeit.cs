@@ -247,7 +247,7 @@ public class CaptionControl : Control
       int minute = dtNow.Minute;
 
       // The minute is padded to two digits. Example: 7 becomes "07".
-      string minuteStr = (minute<10?"0":"")+Convert.ToInt32(minute);
+      string minuteStr = (minute<10?"0":"")+minute;
       string hms       = settings.GetTimeFormatHourMinuteSeparator();
       string time;
       string hourLeading0;
@@ -269,11 +269,8 @@ public class CaptionControl : Control
          int hourIn12H = ((hour%12)==0 ? 12 : (hour%12));
          hourInAmPm  = Convert.ToString(hourIn12H);
          hourLeading0= (hourIn12H<10 && settings.GetTimeFormatLeadingZeroesInHours() ? "0" : "");
-         string strPM= "PM";
-         string strAM= "AM";
-         string sAmPm= (hour>=12 ? strPM : strAM);;
          time        = "";
-         AmPm        = sAmPm;
+         AmPm        = (hour>=12 ? "PM" : "AM");
       }
 
       time += hourLeading0 + hourInAmPm + hms + minuteStr + AmPm;
@@ -421,8 +418,7 @@ public class YahrzeitScreen : Control
       // Parent is cast to MainScreen, so this control has to sit directly on a MainScreen.
       MainScreen mainScreen = (MainScreen) Parent;
 
-      bool toggle = mainScreen.GetFreeze();
-      bool freeze = !toggle;
+      bool freeze = !mainScreen.GetFreeze();
 
       if(freeze)
          Cursor.Hide();
