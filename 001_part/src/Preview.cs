@@ -44,11 +44,11 @@ public class Preview : Form
                 Graphics g = timeHelp.CreateGraphics();
                 int x;
                 int y;
-                int width;
-                int height;
-                AnalogClock.GetStandardValues(g, labelDate, timeHelp.ClientSize, prop, out x, out y, out width, out height);
+                int x2;
+                int y2;
+                AnalogClock.GetStandardValues(g, labelDate, timeHelp.ClientSize, prop, out x, out y, out x2, out y2);
                 g.Dispose();
-                objects.Add(new ClockPreview(timeHelp, x, y, width, height));
+                objects.Add(new ClockPreview(timeHelp, x, y, x2, y2));
             }
         }
         else {
@@ -64,10 +64,10 @@ public class Preview : Form
                 foreach (ObjectPreview obj in objects) {
                     if (obj is LabelPreview && ((LabelPreview)obj).GetID() == "CLOCK") {
                         Graphics g = timeHelp.CreateGraphics();
-                        int x, y, width, height;
-                        AnalogClock.GetStandardValues(g, labelDate, timeHelp.ClientSize, prop, out x, out y, out width, out height);
+                        int x, y, x2, y2;
+                        AnalogClock.GetStandardValues(g, labelDate, timeHelp.ClientSize, prop, out x, out y, out x2, out y2);
                         g.Dispose();
-                        objects[objects.IndexOf(obj)] = new ClockPreview(timeHelp, x, y, width, height);
+                        objects[objects.IndexOf(obj)] = new ClockPreview(timeHelp, x, y, x2, y2);
                         break;
                     }
                 }
@@ -277,27 +277,27 @@ public class Preview : Form
             g.Dispose();
         }
         else if (resizingDirection != ResizingDirection.None) {
-            // Both corners are passed to SetDimensions. The local values named width and height
-            // are really the right and bottom edges, for example x=100 and width 50 give 150.
+            // Both corners are passed to SetDimensions: the right and bottom edges, for example
+            // x=100 and a width of 50 give a right edge of 150.
             int x = selectedObject.GetX();
             int y = selectedObject.GetY();
             Graphics g = this.CreateGraphics();
-            int width = x + selectedObject.GetWidth(g);
-            int height = y + selectedObject.GetHeight(g);
+            int right = x + selectedObject.GetWidth(g);
+            int bottom = y + selectedObject.GetHeight(g);
 
             bool resizeX = false;
             bool resizeY = false;
 
             switch (resizingDirection) {
-                case ResizingDirection.N: selectedObject.SetDimensions(x, e.Y, width, height); resizeY = true; break;
-                case ResizingDirection.S: selectedObject.SetDimensions(x, y, width, e.Y); resizeY = true; break;
-                case ResizingDirection.W: selectedObject.SetDimensions(e.X, y, width, height); resizeX = true; break;
-                case ResizingDirection.E: selectedObject.SetDimensions(x, y, e.X, height); resizeX = true; break;
+                case ResizingDirection.N: selectedObject.SetDimensions(x, e.Y, right, bottom); resizeY = true; break;
+                case ResizingDirection.S: selectedObject.SetDimensions(x, y, right, e.Y); resizeY = true; break;
+                case ResizingDirection.W: selectedObject.SetDimensions(e.X, y, right, bottom); resizeX = true; break;
+                case ResizingDirection.E: selectedObject.SetDimensions(x, y, e.X, bottom); resizeX = true; break;
                 // Dragging past the opposite edge is allowed. SetDimensions swaps the corners so
                 // the width and height stay positive.
-                case ResizingDirection.NW: selectedObject.SetDimensions(e.X, e.Y, width, height); resizeX = resizeY = true; break;
-                case ResizingDirection.NE: selectedObject.SetDimensions(x, e.Y, e.X, height); resizeX = resizeY = true; break;
-                case ResizingDirection.SW: selectedObject.SetDimensions(e.X, y, width, e.Y); resizeX = resizeY = true; break;
+                case ResizingDirection.NW: selectedObject.SetDimensions(e.X, e.Y, right, bottom); resizeX = resizeY = true; break;
+                case ResizingDirection.NE: selectedObject.SetDimensions(x, e.Y, e.X, bottom); resizeX = resizeY = true; break;
+                case ResizingDirection.SW: selectedObject.SetDimensions(e.X, y, right, e.Y); resizeX = resizeY = true; break;
                 case ResizingDirection.SE: selectedObject.SetDimensions(x, y, e.X, e.Y); resizeX = resizeY = true; break;
             }
 
@@ -445,23 +445,23 @@ public class Preview : Form
     /// again.
     /// </summary>
     private LabelPreview MakeCopy(Label label, string id) {
-        LabelPreview labelDatePreview = new LabelPreview(id);
-        labelDatePreview.SetPosition(label.Location.X, label.Location.Y);
-        labelDatePreview.Text = label.Text;
-        labelDatePreview.Font = label.Font;
-        labelDatePreview.ForeColor = label.ForeColor;
-        return labelDatePreview;
+        LabelPreview labelPreview = new LabelPreview(id);
+        labelPreview.SetPosition(label.Location.X, label.Location.Y);
+        labelPreview.Text = label.Text;
+        labelPreview.Font = label.Font;
+        labelPreview.ForeColor = label.ForeColor;
+        return labelPreview;
     }
 
     private void UpdateLabelInObjects(Label label, string id) {
-        LabelPreview labelDatePreview = null;
+        LabelPreview labelPreview = null;
         foreach (ObjectPreview obj in objects) {
             // Only the first object with a matching ID is updated.
             if (obj is LabelPreview && ((LabelPreview)obj).GetID() == id) {
-                labelDatePreview = (LabelPreview)obj;
-                labelDatePreview.Text = label.Text;
-                labelDatePreview.Font = label.Font;
-                labelDatePreview.ForeColor = label.ForeColor;
+                labelPreview = (LabelPreview)obj;
+                labelPreview.Text = label.Text;
+                labelPreview.Font = label.Font;
+                labelPreview.ForeColor = label.ForeColor;
                 break;
             }
         }
@@ -833,9 +833,9 @@ public class Preview : Form
     /// </summary>
     public bool IsTemplateEmpty()
     {
-        foreach (ObjectPreview objectPreviw in objects) {
-            Console.WriteLine(objectPreviw);
-            if (!(objectPreviw is ClockPreview) && !(objectPreviw is LabelPreview))
+        foreach (ObjectPreview objectPreview in objects) {
+            Console.WriteLine(objectPreview);
+            if (!(objectPreview is ClockPreview) && !(objectPreview is LabelPreview))
                 return false;
         }
         return true;

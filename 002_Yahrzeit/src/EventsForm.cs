@@ -57,7 +57,7 @@ public class EventsForm : Form
 	private int yTimeFormat;
 	private GroupBox gbxTimeFormat;
 	private CheckBox checkboxTimeFormatDisplayLeadingZeroes;
-	private TextBox testboxTimeFormatSeparate;
+	private TextBox textboxTimeFormatSeparator;
 	private RadioButton radio24;
 
 	private int yCaption;
@@ -645,11 +645,11 @@ public class EventsForm : Form
 		labelTimeFormat.Text = "Separating character between hour and minute:";
 		gbxTimeFormat.Controls.Add(labelTimeFormat);
 
-		testboxTimeFormatSeparate = new TextBox();
-		testboxTimeFormatSeparate.Location = new Point(labelTimeFormat.Location.X + labelTimeFormat.Width + 10, y - 2);
-		testboxTimeFormatSeparate.Size = new Size(50, 30);
-		testboxTimeFormatSeparate.Text = settings.GetTimeFormatHourMinuteSeparator();
-		gbxTimeFormat.Controls.Add(testboxTimeFormatSeparate);
+		textboxTimeFormatSeparator = new TextBox();
+		textboxTimeFormatSeparator.Location = new Point(labelTimeFormat.Location.X + labelTimeFormat.Width + 10, y - 2);
+		textboxTimeFormatSeparator.Size = new Size(50, 30);
+		textboxTimeFormatSeparator.Text = settings.GetTimeFormatHourMinuteSeparator();
+		gbxTimeFormat.Controls.Add(textboxTimeFormatSeparator);
 
 		y += 30;
 
@@ -689,7 +689,7 @@ public class EventsForm : Form
 
 		// The box width follows the separator text box, the widest row; its height follows the
 		// radio panel.
-		gbxTimeFormat.Size = new Size(testboxTimeFormatSeparate.Location.X + testboxTimeFormatSeparate.Width + 20, y + 5);
+		gbxTimeFormat.Size = new Size(textboxTimeFormatSeparator.Location.X + textboxTimeFormatSeparator.Width + 20, y + 5);
 
 		//
 		//	Controls for caption
@@ -1252,7 +1252,7 @@ public class EventsForm : Form
 
 		settings.SetBoxBorderColor(boxBorderColor);
 		settings.SetTimeFormatLeadingZeroesInHours(checkboxTimeFormatDisplayLeadingZeroes.Checked);
-		settings.SetTimeFormatHourMinuteSeparator(testboxTimeFormatSeparate.Text);
+		settings.SetTimeFormatHourMinuteSeparator(textboxTimeFormatSeparator.Text);
 		settings.SetTimeFormat2412(radio24.Checked ? 24 : 12);
 
 		settings.SetGregorianDateFont(dlgGregorianDateFont);
