@@ -69,9 +69,8 @@ public class JewishShabbatTimesSettings {
             locationName = settings["LocationName"];
             candleLightingMin = System.Convert.ToInt32(settings["CandleLightingMin"]);
 
-            string tmpHavdalahType = settings["HavdalahType"];
             // An unrecognised code matches no case, so the type and minutes keep their defaults.
-            switch (tmpHavdalahType) {
+            switch (settings["HavdalahType"]) {
                 case "M":
                     havdalahType = HavdalahType.Minutes;
                     havdalahMin = System.Convert.ToInt32(settings["HavdalahMin"]);
@@ -87,8 +86,7 @@ public class JewishShabbatTimesSettings {
             if (settings["ConsiderDST"] == "Y") {
                 considerDST = true;
 
-                tmpHavdalahType = settings["DSTStartType"];
-                switch (tmpHavdalahType) {
+                switch (settings["DSTStartType"]) {
                     case "C":
                         dstStartType = DSTType.Common;
                         dstStartWeekNo = System.Convert.ToInt32(settings["DSTStartWeekNo"]);
@@ -104,8 +102,7 @@ public class JewishShabbatTimesSettings {
                         break;
                 }
 
-                tmpHavdalahType = settings["DSTEndType"];
-                switch (tmpHavdalahType) {
+                switch (settings["DSTEndType"]) {
                     case "C":
                         dstEndType = DSTType.Common;
                         dstEndWeekNo = System.Convert.ToInt32(settings["DSTEndWeekNo"]);

@@ -209,35 +209,35 @@ public class YahrzeitTextBox : Control {
 	toolstripFontSize.Text = Convert.ToString(font.SizeInPoints);
 
 	// Checked is written only when it differs, to avoid extra repaints while the selection moves.
-	bool a = toolstripButtonBold.Checked;
-	bool b = (font.Style & FontStyle.Bold) != 0;
-	if (a != b)
-		toolstripButtonBold.Checked = b;
+	bool boldChecked = toolstripButtonBold.Checked;
+	bool bold = (font.Style & FontStyle.Bold) != 0;
+	if (boldChecked != bold)
+		toolstripButtonBold.Checked = bold;
 
-	bool c = toolstripButtonItalic.Checked;
-	bool d = (font.Style & FontStyle.Italic) != 0;
-	if (c != d)
-		toolstripButtonItalic.Checked = d;
+	bool italicChecked = toolstripButtonItalic.Checked;
+	bool italic = (font.Style & FontStyle.Italic) != 0;
+	if (italicChecked != italic)
+		toolstripButtonItalic.Checked = italic;
 
-	bool e = toolstripButtonUnderline.Checked;
-	bool f = (font.Style & FontStyle.Underline) != 0;
-	if (e != f)
-		toolstripButtonUnderline.Checked = f;
+	bool underlineChecked = toolstripButtonUnderline.Checked;
+	bool underline = (font.Style & FontStyle.Underline) != 0;
+	if (underlineChecked != underline)
+		toolstripButtonUnderline.Checked = underline;
 
-	bool g = toolstripButtonLeft.Checked;
-	bool h = rtb.SelectionAlignment == HorizontalAlignment.Left;
-	if (g != h)
-		toolstripButtonLeft.Checked = h;
+	bool leftChecked = toolstripButtonLeft.Checked;
+	bool left = rtb.SelectionAlignment == HorizontalAlignment.Left;
+	if (leftChecked != left)
+		toolstripButtonLeft.Checked = left;
 
-	bool i = toolstripButtonCenter.Checked;
-	bool j = rtb.SelectionAlignment == HorizontalAlignment.Center;
-	if (i != j)
-		toolstripButtonCenter.Checked = j;
+	bool centerChecked = toolstripButtonCenter.Checked;
+	bool center = rtb.SelectionAlignment == HorizontalAlignment.Center;
+	if (centerChecked != center)
+		toolstripButtonCenter.Checked = center;
 
-	bool k = toolstripButtonRight.Checked;
-	bool l = rtb.SelectionAlignment == HorizontalAlignment.Right;
-	if (k != l)
-		toolstripButtonRight.Checked = l;
+	bool rightChecked = toolstripButtonRight.Checked;
+	bool right = rtb.SelectionAlignment == HorizontalAlignment.Right;
+	if (rightChecked != right)
+		toolstripButtonRight.Checked = right;
    }
 
    /// <summary>
