@@ -188,7 +188,7 @@ public class TimeHelp : Form
 			else
 				MessageBox.Show(filename + " " + GetString(310), GetString(60), MessageBoxButtons.OK, MessageBoxIcon.Hand);
 		}
-		else if (e.KeyCode == Keys.S && !e.Alt && !e.Control)
+		else if (e.KeyCode == Keys.S)
 		{
 			TimeHelpSettingsDialog dlg = new TimeHelpSettingsDialog(this, dgv, settings);
 			dlg.ShowDialog();
